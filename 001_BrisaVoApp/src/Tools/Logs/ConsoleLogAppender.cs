@@ -1,0 +1,34 @@
+/*
+ * Writes log records to the console, turning any exception into text through an
+ * IExceptionTranslator.
+ */
+using System;
+
+namespace BrisaVo.App.Tools.Logs
+{
+    public class ConsoleLogAppender : ILogAppender
+    {
+        private readonly IExceptionTranslator _translator;
+
+        public ConsoleLogAppender(IExceptionTranslator translator)
+        {
+            _translator = translator;
+        }
+
+        public void Log(ILogRecord record)
+        {
+            // Debug records print without time or severity.
+            if (record.Severity == LogSeverity.Debug)
+            {
+                Console.WriteLine(record.Message + " " + _translator.Translate(record.Exception));
+                return;
+            }
+            // hh is the 12-hour clock, so the time carries no AM or PM marker.
+            Console.WriteLine($"{DateTime.Now:hh:mm:ss} {record.Severity}. {record.Message} {_translator.Translate(record.Exception)}");
+        }
+
+        public void Close()
+        {
+        }
+    }
+}

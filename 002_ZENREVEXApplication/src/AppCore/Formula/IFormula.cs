@@ -1,0 +1,7 @@
+namespace ZENREVEX.Application.AppCore.Formula
+{
+    public interface IFormula
+    {
+        void Calc(FormulaCalcTarget target);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZENREVEX.Application.AppCore.SessionPlayers
+{
+    public enum PlayerStatus
+    {
+        Idle,
+        Record,
+        Replay
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZENREVEX.Application
+{
+    public interface IUiThread
+    {
+        void Execute(Action action);
+    }
+}

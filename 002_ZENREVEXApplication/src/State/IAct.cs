@@ -1,0 +1,9 @@
+namespace ZENREVEX.Application.State
+{
+    public interface IAct
+    {
+        string Code { get; }
+        object Argument { get; }
+    }
+
+}

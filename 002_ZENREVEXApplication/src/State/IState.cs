@@ -1,0 +1,8 @@
+namespace ZENREVEX.Application.State
+{
+    public interface IState
+    {
+        int StateId { get; set; }
+    }
+
+}

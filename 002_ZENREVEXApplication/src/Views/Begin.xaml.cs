@@ -1,0 +1,17 @@
+using ZENREVEX.Application.Utils;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZENREVEX.Application.Views
+{
+    /// <summary>
+    /// Logique d'interaction pour Begin.xaml
+    /// </summary>
+    public partial class Begin : UserControl
+    {
+        public Begin()
+        {
+            InitializeComponent();
+        }
+    }
+}

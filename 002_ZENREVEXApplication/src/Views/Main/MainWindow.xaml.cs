@@ -1,0 +1,89 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
+using System.Windows;
+using System.Windows.Interop;
+using BrisaVo.App.Extensions;
+using BrisaVo.SDK.Api;
+using ZENREVEX.Application.Controls.Camera;
+using ZENREVEX.Application.Tools;
+
+namespace ZENREVEX.Application.Views.Main
+{
+    internal class WindowAspectRatio
+    {
+        private double _aspectRatio;
+        private int sizingEdge;
+        private Window _window;
+
+        private WindowAspectRatio(Window window)
+        {
+            _aspectRatio = window.Width / window.Height;
+
+            var hwndSource = (HwndSource)PresentationSource.FromVisual(window);
+            hwndSource?.AddHook(DragHook);
+
+            _window = window;
+        }
+
+        public static void Register(Window window)
+        {
+            new WindowAspectRatio(window);
+        }
+
+        private IntPtr DragHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            const int WM_WINDOWPOSCHANGING = 0x0046;
+            const int WM_SIZING = 0x0214;
+
+            if (msg == WM_WINDOWPOSCHANGING)
+            {
+                WINDOWPOS position = (WINDOWPOS)Marshal.PtrToStructure(lParam, typeof(WINDOWPOS));
+
+                if (position.cx - _window.Width == 0 && position.cy - _window.Height == 0)
+                {
+                    return IntPtr.Zero;
+                }
+
+                switch (sizingEdge)
+                {
+                    case 3:
+                    case 6:
+                    case 5:
+                        position.cx = (int)(position.cy * _aspectRatio);
+                        break;
+                    case 2:
+                    case 1:
+                    case 7:
+                    case 8:
+                        position.cy = (int)(position.cx / _aspectRatio);
+                        break;
+                    case 4:
+                        position.cx = (int)(position.cy * _aspectRatio);
+                        position.x = (int)_window.Left - (position.cx - (int)_window.Width);
+                        break;
+                }
+
+                Marshal.StructureToPtr(position, lParam, true);
+            }
+            else if (msg == WM_SIZING)
+            {
+                sizingEdge = wParam.ToInt32();
+            }
+
+            return IntPtr.Zero;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct WINDOWPOS
+        {
+            public IntPtr hwnd;
+            public IntPtr hwndInsertAfter;
+            public int x;
+            public int y;
+            public int cx;
+            public int cy;
+            public int flags;
+        }
+    }
+}

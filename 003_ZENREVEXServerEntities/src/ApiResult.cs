@@ -1,0 +1,7 @@
+namespace ZENREVEX.Server.Entities
+{
+    public class ApiResult
+    {
+        public bool Ok { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using ZENREVEX.Server;
+
+namespace ZENREVEX.Server.Entities.Fixes
+{
+    public class GetRequestStatusArgs
+    {
+        public string FixRequestId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENREVEX.Server.Entities.Registration
+{
+    public class GetRegistrationStatusArgs
+    {
+        public string SerialNumber { get; set; }
+    }
+}
