@@ -43,7 +43,7 @@ namespace BrisaVo.App.Formulas
                 sum = 0;
             }
 
-            if (x == 0)
+            if (count == 0)
             {
                 return new PointD((double)width / 2, (double)height / 2);
             }

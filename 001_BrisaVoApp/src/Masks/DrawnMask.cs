@@ -69,7 +69,7 @@ namespace BrisaVo.App.Masks
 
         public DrawnMask(DrawnMask source, Color color, string name) : this(source.Size, color, name)
         {
-            Copy(source, this);
+            Copy((FrameMask)source, this);
         }
 
         protected DrawnMask(MxSerializationInfo info) : base(info)
@@ -96,7 +96,7 @@ namespace BrisaVo.App.Masks
             {
                 return this;
             }
-            if (location.Y < 0 || location.Y + size.Height > Height || location.Y < 0 || location.X + size.Width > Width)
+            if (location.Y < 0 || location.Y + size.Height > Height || location.X < 0 || location.X + size.Width > Width)
             {
                 throw new MxWrongFrameSizeException($"Can't cut a frame with size ({size.Height},{size.Width}) at ({location.X},{location.Y}) from a frame with size ({Height},{Width}).");
             }

@@ -1,4 +1,3 @@
-using ZENREVEX.Application.Utils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,7 +2,6 @@ using BrisaVo.App.Logs;
 using Newtonsoft.Json;
 using ZENREVEX.Application.AppCore;
 using ZENREVEX.Application.Views.Main;
-using ZENREVEX.Server.Entities.Service.Api;
 using System.IO.Compression;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;

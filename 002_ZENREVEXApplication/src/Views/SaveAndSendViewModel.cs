@@ -275,7 +275,7 @@ public class SaveAndSendViewModel: BaseViewModel
 
         if (string.IsNullOrEmpty(deviceSerialNumber))
         {
-            _messageDialog.Warning("No Devices Attached", $"\nThere are no devices attached to the system.\n", shadow: false);
+            _messageDialog.Warning("No Devices Attached", $"\nThere are no devices attached to the system.\n", skipLogging: false);
         }
 
         if (deviceSerialNumber?.IndexOf("-") > 0)

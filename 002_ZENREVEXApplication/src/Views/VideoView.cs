@@ -12,7 +12,6 @@ using BrisaVo.App.VideoHandler;
 using TouchlessLib;
 using Application = System.Windows.Application;
 using Rectangle = System.Windows.Shapes.Rectangle;
-using VideoSource = ZENREVEX.Application.Tools.VideoSource;
 
 namespace ZENREVEX.Application.Views;
 

@@ -20,7 +20,6 @@ using ZENREVEX.Application.Controls.MessageDialog;
 using TouchlessLib;
 using Application = System.Windows.Application;
 using Rectangle = System.Windows.Shapes.Rectangle;
-using VideoSource = ZENREVEX.Application.Tools.VideoSource;
 using Size = System.Windows.Size;
 using Image = System.Drawing.Image;
 
@@ -348,7 +347,7 @@ public class VideoViewViewModel:BaseViewModel
             {
                 _messageDialog.Warning("Camera Issue",
                     $"\nUnable to turn on selected camera.\nPlease check if it is not being used by another application.\nTurning video off.\n",
-                    shadow: false);
+                    skipLogging: false);
                 SelectedCamera.Name = "-No Camera-";
             }
             _logger.Error(e);

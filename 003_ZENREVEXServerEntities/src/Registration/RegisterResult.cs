@@ -2,7 +2,7 @@ namespace ZENREVEX.Server.Entities.Registration
 {
     public enum RegisterSnError
     {
-        None, ServerError, SnDoesNotExist, MxdNotFound
+        None, ServerError, SnDoesNotExist, MxdNotFound, Forbidden, AlreadyRegistered
     }
     public class RegisterResult
     {

@@ -23,8 +23,7 @@ namespace BrisaVo.App.Tools.Logs
                 Console.WriteLine(record.Message + " " + _translator.Translate(record.Exception));
                 return;
             }
-            // hh is the 12-hour clock, so the time carries no AM or PM marker.
-            Console.WriteLine($"{DateTime.Now:hh:mm:ss} {record.Severity}. {record.Message} {_translator.Translate(record.Exception)}");
+            Console.WriteLine($"{DateTime.Now:HH:mm:ss} {record.Severity}. {record.Message} {_translator.Translate(record.Exception)}");
         }
 
         public void Close()

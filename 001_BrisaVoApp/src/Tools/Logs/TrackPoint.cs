@@ -51,6 +51,7 @@ namespace BrisaVo.App.Tools.Logs
         {
             Count = 0;
             _lastTicks = 0;
+            _max = 0;
             _w.Reset();
         }
     }

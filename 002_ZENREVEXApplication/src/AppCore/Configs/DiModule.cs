@@ -1,5 +1,6 @@
 using BrisaVo.App.Logs;
 using BrisaVo.App.Sessions;
+using BrisaVo.App.Tools;
 using BrisaVo.App.Tools.Logs;
 using ZENREVEX.Application.AppCore.Formula;
 using ZENREVEX.Application.AppCore.Sessions;
@@ -41,11 +42,13 @@ namespace ZENREVEX.Application.AppCore.Configs
             Di.Set(CreateLogger());
             Di.Set((IUiThread)new UiThread());
             Di.Set<AppCommandMiddleWare>();
+            Di.Set<ICommandSubscriber>(Di.Get<AppCommandMiddleWare>());
 
             Di.Set<ServerCommunicator>();
             Di.Set<AppHttpTool>();
 
             var store = new AppStore(new AppReducer());
+            store.Subscribe(Di.Get<AppCommandMiddleWare>());
 
             var dispatcher = store.Dispatcher;
             Di.Set(dispatcher);
@@ -72,12 +75,13 @@ namespace ZENREVEX.Application.AppCore.Configs
             Di.Set<AcceptActionFactory>();
             Di.Set<SessionMaskCopier>();
             Di.Set<AutoColorService>();
+            Di.Set<IKeyValueStorage>(KeyValueStorage.Create());
         }
 
         private static ILogger CreateLogger()
         {
             var o = new Logger();
-            o.AddAppender(new FileLogAppender(""));
+            o.AddAppender(new FileLogAppender(MexConfig.Folder.PathToLogFile));
             return o;
         }
 

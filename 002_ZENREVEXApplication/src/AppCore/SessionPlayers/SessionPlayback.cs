@@ -81,12 +81,14 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
         {
             try
             { 
-                // Each step sleeps for the current frame's offset from the session start (or from
-                // its end when going backward), minus the time elapsed since this moment.
+                // Each step sleeps for the current frame's offset from the frame where replay
+                // began (measured toward the session end when going backward), minus the time
+                // elapsed since this moment.
                 var localTime = DateTime.Now;
+                var startOffset = getExpectedPauseDuration();
                 while (Status == PlayerStatus.Replay && !cancellationToken.IsCancellationRequested)
                 { 
-                    var sleep = getReplayPauseDuration(localTime);
+                    var sleep = getReplayPauseDuration(localTime, startOffset);
                     if (sleep > 0)
                     { 
                         Thread.Sleep(sleep);
@@ -130,12 +132,12 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
             _task.Kill();
         }
 
-        private int getReplayPauseDuration(DateTime startTime)
+        private int getReplayPauseDuration(DateTime startTime, TimeSpan startOffset)
         {
             var elepsed = DateTime.Now - startTime;
-            // Only the Milliseconds component of the difference is returned; zero or negative
-            // values skip the sleep.
-            return (getExpectedPauseDuration() - elepsed).Milliseconds;
+            // The difference is returned in total milliseconds; zero or negative values skip the
+            // sleep.
+            return (int)(getExpectedPauseDuration() - startOffset - elepsed).TotalMilliseconds;
         }
 
         private TimeSpan getExpectedPauseDuration()

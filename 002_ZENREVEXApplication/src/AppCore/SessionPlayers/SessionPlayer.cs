@@ -13,8 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using BrisaVo.App;
-using BrisaVo.App.Acts;
-using BrisaVo.App.Acts.Store;
 using BrisaVo.App.Devices;
 using BrisaVo.App.Logs;
 using BrisaVo.App.Sessions;
@@ -27,7 +25,6 @@ using ZENREVEX.Application.AppCore.Painters;
 using ZENREVEX.Application.AppCore.Sessions;
 using ZENREVEX.Application.AppCore.Tools;
 using ZENREVEX.Application.State;
-using ZENREVEX.Server.Entities.State;
 
 namespace ZENREVEX.Application.AppCore.SessionPlayers
 {   
@@ -44,7 +41,7 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
         public PlayerStatus Status => _status;
 
         IUiThread _uiThread;
-        private BrisaVo.App.Acts.Store.IDispatcher _dispatcher;
+        private IDispatcher _dispatcher;
         Thread _drawThread;
 
         ISession _session = null;
@@ -70,7 +67,7 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
         public SessionPlayer(
             IUiThread uiThread, 
             AutoColorService autoColorService,
-            BrisaVo.App.Acts.Store.IDispatcher dispatcher,
+            IDispatcher dispatcher,
             ISessionRecorder sessionRecorder,
             SessionPlayback sessionPlayback,
             SessionFactory sessionFactory,

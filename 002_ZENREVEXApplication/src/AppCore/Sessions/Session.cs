@@ -128,7 +128,7 @@ namespace ZENREVEX.Application.AppCore.Sessions
             int start = 0;
             int finish = Data.FramesCount - 1;
             var sessionStart = Data.GetFrameInfo(0).TimeStamp;
-            while (start < finish)
+            while (start <= finish)
             {
                 int center = start + (finish - start) / 2;
                 double secs = (Data.GetFrameInfo(center).TimeStamp - sessionStart).TotalSeconds;

@@ -22,7 +22,7 @@ namespace ZENREVEX.Application.AppCore.Sessions
             _maskCopier = maskCopier;
         }
 
-        public ISession Create(IMexDevice device, IDeviceInfo deviceInfo, string name, DrawnMaskCollection masks)
+        public ISession Create(IMexDevice device, IDeviceInfo deviceInfo, string name, DrawnMaskCollection masks = null)
         {
             var store = _sessionStoreFactory.Create(device, deviceInfo);
             _maskCopier.Copy(masks, store.Data ?? store.DataRaw);

@@ -181,8 +181,8 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                                                 if (updateRequest.Upload().Status == UploadStatus.Completed)
                                                 {
                                                     data = uploadFile;
-                                                    if (ActivityLog(type, _service, searchSerialNumber, logFolder))
-                                                        return true;
+                                                    ActivityLog(type, _service, searchSerialNumber, logFolder);
+                                                    return true;
                                                 }
                                             }
                                         }

@@ -2,14 +2,50 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Interop;
+using System.Windows.Threading;
 using BrisaVo.App.Extensions;
 using BrisaVo.SDK.Api;
-using ZENREVEX.Application.Controls.Camera;
+using ZENREVEX.Application.Navigators;
 using ZENREVEX.Application.Tools;
 
 namespace ZENREVEX.Application.Views.Main
 {
+    public partial class MainWindow : Window, IShell
+    {
+        public bool _parametersSupplied;
+        public AppNavigator _navigator;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+
+            var viewModel = Di.Get<MainWindowViewModel>();
+            DataContext = viewModel;
+
+            _navigator = Di.Get<AppNavigator>();
+            _navigator.Setup(this);
+
+            Closing += viewModel.Window_Closing;
+            Closed += (sender, e) => viewModel._tm?.Dispose();
+            SourceInitialized += (sender, e) => WindowAspectRatio.Register(this);
+            // Begin is shown first; the view model's load (its start pause) runs once Begin is drawn, then Detect.
+            Loaded += (sender, e) =>
+            {
+                Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, viewModel.OnViewLoaded);
+                _navigator.Begin();
+            };
+        }
+
+        public string OutputDirectory { get; set; }
+
+        public void ShowChild(UserControl control)
+        {
+            Host.Content = control;
+        }
+    }
+
     internal class WindowAspectRatio
     {
         private double _aspectRatio;

@@ -11,7 +11,7 @@ namespace ZENREVEX.Application.Views.Registration
         {
             if ((value as ComboBoxItem) != null)
             {
-                if (value.ToString().Equals(""))
+                if (string.IsNullOrEmpty(((ComboBoxItem)value).Content?.ToString()))
                 {
                     var errorValue = "\"" + FieldName + "\" is a required field.";
                     return new ValidationResult(false, errorValue);

@@ -5,12 +5,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using BrisaVo.App.Logs;
-using BrisaVo.App.ServiceLocation;
 using Newtonsoft.Json;
 using ZENREVEX.Application.Comm;
-using ZENREVEX.Application.Controls.DynamicSliderTest;
 using ZENREVEX.Application.Controls.MessageDialog;
-using ZENREVEX.Application.Controls.MessageDialogOldOne;
 using ZENREVEX.Application.Tools;
 using ZENREVEX.Application.Views.Main;
 using ZENREVEX.Server.Entities.Registration;
@@ -208,12 +205,12 @@ namespace ZENREVEX.Application.Views.Registration
                                 "\nPlease register by phone.\n\nE0000-2", false);
                             break;
 
-                        case RegisterSnError.UnknownSerialNumber:
+                        case RegisterSnError.SnDoesNotExist:
                             _messageDialog.Warning("Registration Issue",
                                 "\nSomething went wrong.\n Please try again later.\n\nE0000-1", false);
                             break;
 
-                        case RegisterSnError.Success:
+                        case RegisterSnError.None:
                             _messageDialog.Warning("Registration Issue", "\nSomething went wrong.\n Please try again later.\n\nE0000-0",
                                 false);
                             break;

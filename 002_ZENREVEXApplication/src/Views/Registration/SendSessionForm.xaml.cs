@@ -169,15 +169,15 @@ namespace ZENREVEX.Application.Views.Registration
                     case SessionTransmissionError.UploadTransmission:
                         _messageDialog.Warning("Server Connection Issue",
                             "The server is busy at the moment." + "\n\n" +
-                            "Please try again later.", cancel: false);
+                            "Please try again later.", skipLogging: false);
                         break;
                     case SessionTransmissionError.SessionProcessing:
                         _messageDialog.Warning("Server Processing Issue",
-                            "There is a delay in processing your session on the server." + "\n\n", cancel: false);
+                            "There is a delay in processing your session on the server." + "\n\n", skipLogging: false);
                         break;
                     case SessionTransmissionError.FixTransmission:
                         _messageDialog.Warning("Server Connection Issue",
-                            $"There was a problem receiving your session on the server.", cancel: false);
+                            $"There was a problem receiving your session on the server.", skipLogging: false);
                         break;
                 }
             }
@@ -338,12 +338,12 @@ namespace ZENREVEX.Application.Views.Registration
             }
             catch (InvalidOperationException ex)
             {
-                _messageDialog.Warning(ex.Message, cancel: false);
+                _messageDialog.Warning(ex.Message, skipLogging: false);
                 _logger.Debug(ex.Message);
             }
             catch (Exception exception)
             {
-                _messageDialog.Warning("\nSomething went wrong.\nPlease rerun.\n", cancel: false);
+                _messageDialog.Warning("\nSomething went wrong.\nPlease rerun.\n", skipLogging: false);
                 _logger.Warning(exception.Message);
             }
         }
@@ -377,7 +377,7 @@ namespace ZENREVEX.Application.Views.Registration
                 if (_weight != value)
                 {
                     _weight = value;
-                    OnPropertyChanged(Weight);
+                    OnPropertyChanged(nameof(Weight));
                     CheckWeight();
                 }
             }
@@ -391,7 +391,7 @@ namespace ZENREVEX.Application.Views.Registration
             set
             {
                 _usage = value;
-                OnPropertyChanged(Usage);
+                OnPropertyChanged(nameof(Usage));
                 CheckUsage();
             }
         }

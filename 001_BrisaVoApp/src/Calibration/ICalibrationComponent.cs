@@ -1,0 +1,6 @@
+namespace BrisaVo.App.Calibration
+{
+    public interface ICalibrationComponent
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace BrisaVo.Core
+{
+    public enum RecordType
+    {
+        Frame,
+        Timed
+    }
+}

@@ -1,0 +1,8 @@
+namespace BrisaVo.App.Devices
+{
+    public enum MexReadingMode
+    {
+        Batch,
+        Speed
+    }
+}

@@ -1,0 +1,6 @@
+namespace BrisaVo.App.Settings
+{
+    public enum ChartTypes
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrisaVo.App.Settings
+{
+    public class SettingsPack
+    {
+        public SessionPlayerSettings PlayerSettings { get; } = new SessionPlayerSettings();
+    }
+}

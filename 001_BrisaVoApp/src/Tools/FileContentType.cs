@@ -1,0 +1,6 @@
+namespace BrisaVo.App.Tools
+{
+    public enum FileContentType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace BrisaVo.App.Tools.Logs
+{
+    public interface IExceptionTranslator
+    {
+        string Translate(Exception e);
+    }
+}

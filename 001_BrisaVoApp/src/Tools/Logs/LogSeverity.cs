@@ -1,0 +1,10 @@
+namespace BrisaVo.App.Tools.Logs
+{
+    public enum LogSeverity
+    {
+        Debug,
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ZENREVEX.Application.AppCore.Exceptions
+{
+    public class StopException : Exception
+    {
+    }
+}

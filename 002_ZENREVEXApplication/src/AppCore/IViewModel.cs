@@ -1,0 +1,9 @@
+using System;
+
+namespace ZENREVEX.Application.AppCore
+{
+    public interface IViewModel
+    {
+        Action OnViewLoaded { get; }
+    }
+}

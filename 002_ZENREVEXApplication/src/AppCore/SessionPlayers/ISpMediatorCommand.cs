@@ -1,0 +1,6 @@
+namespace ZENREVEX.Application.AppCore.SessionPlayers
+{
+    public interface ISpMediatorCommand
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZENREVEX.Application.Comm
+{
+    public class LicenseRepository
+    {
+    }
+}

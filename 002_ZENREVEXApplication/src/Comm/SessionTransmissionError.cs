@@ -1,0 +1,9 @@
+namespace ZENREVEX.Application.Comm
+{
+    public enum SessionTransmissionError
+    {
+        UploadTransmission,
+        SessionProcessing,
+        FixTransmission
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZENREVEX.Application.Domain.Events
+{
+    public interface IDomainEvent
+    {
+    }
+}

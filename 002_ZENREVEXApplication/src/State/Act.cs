@@ -1,0 +1,18 @@
+namespace ZENREVEX.Application.State
+{
+    public class Act : IAct
+    {
+        public static readonly string PALETTE_CHANGED = "PALETTE_CHANGED";
+        public static readonly string RECORDING_STARTED = "RECORDING_STARTED";
+        public static readonly string PLAYER_STOPPED = "PLAYER_STOPPED";
+
+        public Act(string code, object argument = null)
+        {
+            Code = code;
+            Argument = argument;
+        }
+
+        public string Code { get; }
+        public object Argument { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZENREVEX.Application.State
+{
+    public class AppState : IState
+    {
+        public int StateId { get; set; }
+    }
+}

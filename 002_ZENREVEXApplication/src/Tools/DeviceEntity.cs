@@ -1,0 +1,9 @@
+namespace ZENREVEX.Application.Tools
+{
+    public class DeviceEntity
+    {
+        public string Port { get; set; }
+        public string Serial { get; set; }
+        public string ProductId { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for the device maker's SDK: a sensor calibration as delimited text: a parameter line, a
+// blank line, a header ("Name", "Psi" and one column per sensel), then one row per mask (1 or 0 per
+// sensel) and one per calibration frame (its type, pressure and raw values).
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using BrisaVo.SDK.Api;
+using BrisaVo.SDK.Models;
+using BrisaVo.SDK.Tools.Csv;
+
+namespace BrisaVo.SDK.Calibration.Serializers.SensorCalibrations
+{
+    public class SensorCalibrationCsvSerializer
+    {
+        private readonly CsvWriter _writer;
+        private readonly IFrameCsvSerializer _frameSerializer;
+
+        public SensorCalibrationCsvSerializer(ICsvParser parser)
+        {
+            _writer = new CsvWriter(parser.Delimiter);
+            _frameSerializer = SdkServiceLocator.FrameCsvSerializerFactory().Create(parser.Delimiter);
+        }
+
+        public IEnumerable<string> Serialize(ISensorCalibration calibration)
+        {
+            var masks = new[] { ("ActiveMask", calibration.ActiveMask), ("HealMask", calibration.HealMask) }
+                .Where(x => x.Item2 != null).ToList();
+            var first = masks.Select(x => x.Item2).FirstOrDefault();
+            var width = first?.Width ?? calibration.Frames.FirstOrDefault()?.Width;
+            var height = first?.Height ?? calibration.Frames.FirstOrDefault()?.Height;
+            if (width == null)
+            {
+                yield break;
+            }
+
+            yield return _writer.Combine("FileType=SensorCalibration", $"Width={width}", $"Height={height}");
+            yield return "";
+            yield return _writer.Combine("Name", "Psi", _frameSerializer.GetMatrixHeader(new FrameMask(new System.Drawing.Size(width.Value, height.Value))));
+            foreach (var (name, mask) in masks)
+            {
+                yield return _writer.Combine(name, "", _writer.Combine(mask.GetArray().Select(x => x ? 1 : 0)));
+            }
+            foreach (var frame in calibration.Frames)
+            {
+                yield return _writer.Combine(frame.Type.ToString(), frame.Psi.ToString(CultureInfo.InvariantCulture),
+                    _frameSerializer.Serialize(frame, null, false));
+            }
+        }
+    }
+}
