@@ -7,12 +7,11 @@ namespace ZENREVEX.Application.AppCore.Tools
 {
     public class ErrorDialog : IErrorDialog
     {
-        private readonly IMessageDialog _messageDialog;
+        private IMessageDialog _messageDialog => Di.Get<IMessageDialog>();
         private readonly ILogger _logger;
 
-        public ErrorDialog(IMessageDialog messageDialog, ILogger logger)
+        public ErrorDialog(ILogger logger)
         {
-            _messageDialog = messageDialog;
             _logger = logger;
         }
 
