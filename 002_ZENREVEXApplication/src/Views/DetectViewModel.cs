@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using BrisaVo.App.Logs;
@@ -11,6 +12,7 @@ using ZENREVEX.Application.Tools;
 using ZENREVEX.Application.Tools.GoogleDrive;
 using ZENREVEX.Application.Views.Main;
 using ZENREVEX.Application.Views.Registration;
+using ZENREVEX.Server.Entities.Registration;
 
 namespace ZENREVEX.Application.Views
 {
@@ -38,7 +40,7 @@ namespace ZENREVEX.Application.Views
             OnViewLoaded = Load;
         }
 
-        private void Load()
+        private async void Load()
         {
             var main = _mainWindowViewModel;
             main._isVoicePromptVisible = false;
@@ -55,7 +57,7 @@ namespace ZENREVEX.Application.Views
                 return;
             }
 
-            if (main._device == null && !FindMxd(main.SelectedDevice.Serial))
+            if (main._device == null && (!FindMxd(main.SelectedDevice.Serial) || !await IsRegistered(main.SelectedDevice.Serial)))
             {
                 Register(main.SelectedDevice.Serial);
                 return;
@@ -97,6 +99,21 @@ namespace ZENREVEX.Application.Views
             catch (Exception e)
             {
                 _logger.Error(e, "Getting the device file failed.");
+                return false;
+            }
+        }
+
+        private async Task<bool> IsRegistered(string serial)
+        {
+            try
+            {
+                var result = await _mainWindowViewModel.ServerCommunicator.GetRegistrationStatus(
+                    new GetRegistrationStatusArgs { SerialNumber = serial });
+                return result.IsRegistered;
+            }
+            catch (Exception e)
+            {
+                _logger.Error(e, "Getting the registration status failed.");
                 return false;
             }
         }
