@@ -6,7 +6,7 @@ namespace ZENREVEX.Application
 {
     /// <summary>
     /// Service locator. Set&lt;TI, T&gt;() builds a new T on every Get, Set&lt;T&gt;() builds one T on the
-    /// first Get and keeps it, and an instance registration replaces any earlier one. Types that
+    /// first Get and keeps it; each registration replaces an earlier one of its type. Types that
     /// were never registered are built on demand; constructor parameters are resolved through Get.
     /// </summary>
     public static class Di

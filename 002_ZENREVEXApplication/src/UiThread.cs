@@ -6,15 +6,7 @@ namespace ZENREVEX.Application
     {
         public void Execute(Action action)
         {
-            var dispatcher = System.Windows.Application.Current.Dispatcher;
-            if (dispatcher.CheckAccess())
-            {
-                action();
-            }
-            else
-            {
-                dispatcher.Invoke(action);
-            }
+            System.Windows.Application.Current.Dispatcher.Invoke(action);
         }
     }
 }

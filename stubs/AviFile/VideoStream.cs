@@ -6,10 +6,6 @@ namespace AviFile
 {
     public class VideoStream
     {
-        internal VideoStream()
-        {
-        }
-
         public void AddFrame(Bitmap frame)
         {
         }

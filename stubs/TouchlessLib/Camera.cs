@@ -5,13 +5,6 @@ namespace TouchlessLib
 {
     public class Camera
     {
-        private readonly string _name;
-
-        internal Camera(string name)
-        {
-            _name = name;
-        }
-
         public int CaptureWidth { get; set; }
 
         public int CaptureHeight { get; set; }
@@ -23,11 +16,6 @@ namespace TouchlessLib
         {
             add { }
             remove { }
-        }
-
-        public override string ToString()
-        {
-            return _name;
         }
     }
 }

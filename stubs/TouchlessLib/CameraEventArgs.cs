@@ -6,6 +6,6 @@ namespace TouchlessLib
 {
     public class CameraEventArgs : EventArgs
     {
-        public Bitmap Image { get; set; }
+        public Bitmap Image { get; }
     }
 }

@@ -12,7 +12,6 @@ namespace TouchlessLib
 
         public void Dispose()
         {
-            CurrentCamera = null;
         }
     }
 }

@@ -131,9 +131,7 @@ namespace ZenrevexServer
 
         private GetRegistrationStatusResult RegistrationStatus(GetRegistrationStatusArgs args)
         {
-            var registered = Registrations.ContainsKey(args.SerialNumber);
-            return new GetRegistrationStatusResult
-                { IsRegistered = registered, IsRequestProcessed = registered, Message = registered ? null : "Not registered." };
+            return new GetRegistrationStatusResult { IsRegistered = Registrations.ContainsKey(args.SerialNumber) };
         }
 
         private CheckPermissionResult CheckPermission(CheckPermissionArgs args)
@@ -154,9 +152,7 @@ namespace ZenrevexServer
         {
             var parts = MultipartForm.Read(request);
             var fix = parts.TryGetValue("FixRequestId", out var id) ? Find(Encoding.UTF8.GetString(id)) : null;
-            if (fix == null) return new UploadFileResult { ErrorCode = FixRequestError.IncorrectFixRequest };
-            if (!parts.TryGetValue("file", out var file) || file.Length == 0)
-                return new UploadFileResult { ErrorCode = FixRequestError.IncorrectFileSize };
+            if (fix == null || !parts.TryGetValue("file", out var file) || file.Length == 0) return new UploadFileResult();
             fix.File = file;
             return new UploadFileResult { Ok = true };
         }
@@ -180,7 +176,7 @@ namespace ZenrevexServer
         {
             var fix = Find(args.FixRequestId);
             var mxd = fix?.FinishedAt == null || fix.Cancelled ? null : FindMxd(fix.Args.SerialNumber);
-            if (mxd == null) return new DownloadMxdResult { UserMessage = "No MXD file on record for this request." };
+            if (mxd == null) return new DownloadMxdResult();
             return new DownloadMxdResult
                 { Ok = true, FileName = Path.GetFileName(mxd), MxdFileData = File.ReadAllBytes(mxd) };
         }

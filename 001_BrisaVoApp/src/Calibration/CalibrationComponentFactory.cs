@@ -1,5 +1,4 @@
 using BrisaVo.App.Devices;
-using BrisaVo.SDK.Calibration;
 
 namespace BrisaVo.App.Calibration
 {
@@ -7,17 +6,11 @@ namespace BrisaVo.App.Calibration
     {
         public static ICalibrationComponent Create(IMexDevice device)
         {
-            return new CalibrationComponent(device.Settings.Cal);
+            return new CalibrationComponent();
         }
 
         private class CalibrationComponent : ICalibrationComponent
         {
-            public CalibrationComponent(ISensorCalibration calibration)
-            {
-                Calibration = calibration;
-            }
-
-            public ISensorCalibration Calibration { get; }
         }
     }
 }

@@ -11,6 +11,5 @@ namespace BrisaVo.App.Logs
         void Warning(Exception e, string message);
         void Debug(string message);
         void Log(string message);
-        void Close();
     }
 }

@@ -12,7 +12,7 @@ namespace BrisaVo.App.Serialization
     {
         private readonly PropertyInfo _property;
         private readonly IValueSerializer _serializer;
-        private int _index = -1;
+        private int _index;
 
         public CsvColumn(Expression<Func<T, object>> property)
         {
@@ -35,10 +35,7 @@ namespace BrisaVo.App.Serialization
 
         public void Update(T item, List<string> fields)
         {
-            if (_index >= 0)
-            {
-                _property.SetValue(item, _serializer.Deserialize(fields[_index]));
-            }
+            _property.SetValue(item, _serializer.Deserialize(fields[_index]));
         }
     }
 }

@@ -2,7 +2,5 @@ namespace BrisaVo.App.Serialization
 {
     public interface IJsonSerializer
     {
-        byte[] ToBytes(object model);
-        T Deserialize<T>(byte[] data);
     }
 }

@@ -11,7 +11,7 @@ using BrisaVo.SDK.Serialization;
 namespace BrisaVo.App.Sessions
 {
     /// <summary>
-    /// Frames in time order; the recorder adds frames while others read, so every access is locked.
+    /// Frames in time order; the recorder adds frames while others read, so every frame access is locked.
     /// </summary>
     [SerializationGuid("66CD1226-6DC5-4E0C-84E8-71269B04B274")]
     [SerializationVersion(1)]

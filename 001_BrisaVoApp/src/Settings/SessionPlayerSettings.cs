@@ -13,7 +13,7 @@ namespace BrisaVo.App.Settings
             PaletteCal = new LinearPalette(RangeCal.Lower, RangeCal.Upper);
         }
 
-        public bool ShowCalibrated { get; set; } = true;
+        public bool ShowCalibrated { get; } = true;
         public ThresholdRange RangeRaw { get; }
         public ThresholdRange RangeCal { get; }
         public ColorPalette PaletteRaw { get; }

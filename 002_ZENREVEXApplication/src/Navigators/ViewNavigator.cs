@@ -18,7 +18,6 @@ namespace ZENREVEX.Application.Navigators
             { typeof(SaveAndSendViewModel), typeof(SaveAndSend) }
         };
 
-        private readonly Stack<Action> _history = new Stack<Action>();
         private IShell _shell;
 
         public void Setup(IShell shell)
@@ -28,9 +27,7 @@ namespace ZENREVEX.Application.Navigators
 
         public void Show<T>(object args = null) where T : IViewModel
         {
-            Action show = () => _shell.ShowChild(CreateView<T>());
-            _history.Push(show);
-            show();
+            _shell.ShowChild(CreateView<T>());
         }
 
         public void ShowDialog<T>(object args = null) where T : IViewModel
@@ -40,18 +37,12 @@ namespace ZENREVEX.Application.Navigators
 
         public T CreateControl<T>(object args = null) where T : IViewModel
         {
-            return (T)CreateView<T>().DataContext;
+            return Di.Get<T>();
         }
 
         public void Back()
         {
-            if (_history.Count < 2)
-            {
-                return;
-            }
-
-            _history.Pop();
-            _history.Peek()();
+            throw new NotSupportedException("No screen history is kept");
         }
 
         public void ShowMainWindow<T>() where T : IViewModel

@@ -6,10 +6,9 @@ namespace ZENREVEX.Application.State
         public static readonly string RECORDING_STARTED = "RECORDING_STARTED";
         public static readonly string PLAYER_STOPPED = "PLAYER_STOPPED";
 
-        public Act(string code, object argument = null)
+        public Act(string code)
         {
             Code = code;
-            Argument = argument;
         }
 
         public string Code { get; }

@@ -1,19 +1,16 @@
-using System;
 using System.Collections.Generic;
 
 namespace ZENREVEX.Application.State
 {
     /// <summary>
-    /// Reduces the consumed acts into the state under a lock, then hands the acts to every
-    /// middleware and the new state to every listener outside it. Acts arrive from the UI thread
-    /// and from recording and replay continuations.
+    /// Reduces the consumed acts into the state under a lock, then hands them to every middleware
+    /// outside it. Acts arrive from the UI thread and from recording and replay continuations.
     /// </summary>
     public class AppStore : IAppStore
     {
         private readonly object _lock = new object();
         private readonly IReducer<AppState> _reducer;
         private readonly List<IStoreMiddleware<AppState>> _middlewares = new List<IStoreMiddleware<AppState>>();
-        private readonly List<Action<AppState>> _listeners = new List<Action<AppState>>();
         private AppState _state;
 
         public AppStore(IReducer<AppState> reducer)
@@ -41,19 +38,10 @@ namespace ZENREVEX.Application.State
             }
         }
 
-        public void SubscribeStateListener(Action<AppState> executor)
-        {
-            lock (_lock)
-            {
-                _listeners.Add(executor);
-            }
-        }
-
         public void Consume(IList<IAct> acts)
         {
             AppState state;
             IStoreMiddleware<AppState>[] middlewares;
-            Action<AppState>[] listeners;
             lock (_lock)
             {
                 foreach (var act in acts)
@@ -65,16 +53,11 @@ namespace ZENREVEX.Application.State
                 }
                 state = _state;
                 middlewares = _middlewares.ToArray();
-                listeners = _listeners.ToArray();
             }
 
             foreach (var middleware in middlewares)
             {
                 middleware.Execute(acts, state);
-            }
-            foreach (var listener in listeners)
-            {
-                listener(state);
             }
         }
     }

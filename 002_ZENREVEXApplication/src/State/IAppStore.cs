@@ -1,6 +1,6 @@
 namespace ZENREVEX.Application.State
 {
-    public interface IAppStore : IStore<AppState>, IStateListenerSubscriber
+    public interface IAppStore : IStore<AppState>
     {
     }
 }

@@ -57,7 +57,7 @@ namespace ZENREVEX.Application.Views
 
             var name = DateTime.Now.ToString("yyyyMMdd_HHmmss");
             var session = main.CreateSession(name);
-            main._session = session.Data ?? session.DataRaw;
+            main._session = session.Data;
             main.IsComplete = false;
             main.IsRunning = true;
 

@@ -9,11 +9,6 @@ namespace BrisaVo.SDK.Calibration
     [SerializationVersion(1)]
     public class SensorCalibration : ISensorCalibration, IMxSerializable
     {
-        public SensorCalibration()
-        {
-            Frames = new List<ICalibrationFrame>();
-        }
-
         protected SensorCalibration(MxSerializationInfo info)
         {
             ActiveMask = (FrameMask)info.GetValue("activeMask");

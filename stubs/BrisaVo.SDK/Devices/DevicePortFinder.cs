@@ -10,7 +10,7 @@ namespace BrisaVo.SDK.Devices
         public IEnumerable<DeviceLocation> Find()
         {
             return SimulatedSensor.Ports()
-                .Select((x, i) => new DeviceLocation(x.Key, x.Value, SimulatedSensor.Firmware, i))
+                .Select((x, i) => new DeviceLocation(x.Key, x.Value, "7.00", i))
                 .ToList();
         }
     }

@@ -30,13 +30,13 @@ namespace BrisaVo.SDK.Devices
         /// The serial port; a dual device joins its two ports with '|'.
         /// </summary>
         public string Port { get; set; }
-        public string SerialNumber { get; set; }
-        public Size FrameSize { get; set; }
+        public string SerialNumber { get; }
+        public Size FrameSize { get; }
         /// <summary>
         /// Frames per second the sensor is read at.
         /// </summary>
-        public int Fps { get; set; }
-        public ISensorCalibration Cal { get; set; }
+        public int Fps { get; }
+        public ISensorCalibration Cal { get; }
         public bool UseSensorCalibration { get; set; }
 
         public virtual void GetObjectData(MxSerializationInfo info)

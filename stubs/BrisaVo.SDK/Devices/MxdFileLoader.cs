@@ -36,7 +36,7 @@ namespace BrisaVo.SDK.Devices
             var device = _serializer.Deserialize(stream);
             if (device is SensorDevice sensorDevice)
             {
-                sensorDevice.FileName = fileName == null || Path.IsPathRooted(fileName)
+                sensorDevice.FileName = Path.IsPathRooted(fileName)
                     ? fileName
                     : Path.GetFileNameWithoutExtension(fileName);
             }

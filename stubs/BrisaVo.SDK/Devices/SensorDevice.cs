@@ -1,9 +1,7 @@
-// Stand-in for the device maker's SDK: a device that reads the sensor on its settings' port on a thread
-// of its own (a dual device's "a|b" port reads its first sensor). Connect opens the port, start begins
-// reading, GetAll hands over the frames read since the last call, Stop ends reading, Disconnect closes
-// the port. A read error ends reading: the device is Faulted, the error is LastError, and GetAll, once
-// the frames read before it are handed over, throws ImproperDeviceStateException. Saved with the binary
-// serializer, it is an .mxd file.
+// Stand-in for the device maker's SDK: a device that reads the sensor on its settings' port (a dual
+// device's "a|b" port reads the first) on a thread of its own. A read error ends reading: the device is
+// Faulted, the error is LastError, and GetAll, once the frames read before it are handed over, throws
+// ImproperDeviceStateException. Saved with the binary serializer, it is an .mxd file.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -51,10 +49,6 @@ namespace BrisaVo.SDK.Devices
 
         public void Connect()
         {
-            if (DeviceState == AcquisitionDeviceState.Running)
-            {
-                throw new ImproperDeviceStateException("A running device can't connect.");
-            }
             _sensor = SimulatedSensor.Open(Port?.Split('|')[0], Settings.FrameSize, Settings.Fps);
             LastError = null;
             DeviceState = AcquisitionDeviceState.Connected;
@@ -62,10 +56,6 @@ namespace BrisaVo.SDK.Devices
 
         public void start()
         {
-            if (DeviceState != AcquisitionDeviceState.Connected)
-            {
-                throw new ImproperDeviceStateException($"A device in state {DeviceState} can't start.");
-            }
             _running = true;
             DeviceState = AcquisitionDeviceState.Running;
             _thread = new Thread(read) { IsBackground = true };
@@ -89,10 +79,7 @@ namespace BrisaVo.SDK.Devices
         public void Stop()
         {
             _running = false;
-            if (_thread != null && _thread != Thread.CurrentThread)
-            {
-                _thread.Join();
-            }
+            _thread?.Join();
             _thread = null;
             if (DeviceState == AcquisitionDeviceState.Running)
             {

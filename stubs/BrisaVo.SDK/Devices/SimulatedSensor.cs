@@ -1,9 +1,8 @@
-// Stand-in for the device maker's SDK: the sensor hardware on its serial port, simulated.
-// The ports and serial numbers come from the environment variable BRISAVO_SIMULATED_DEVICES, entries
-// "port=serial" separated by ';', e.g. BRISAVO_SIMULATED_DEVICES="COM3=0123;COM4=0456". Unset or empty:
-// no devices. Firmware is "7.00". A sensor yields a frame every 1/fps seconds: a load circling the mat
-// once every 4 seconds, raw values up to 1000 falling off from its centre. A port taken out of the
-// setting while it is read fails like an unplugged device (IOException).
+// Stand-in for the device maker's SDK: the sensor hardware on its serial port, simulated. The ports and
+// serial numbers come from the environment variable BRISAVO_SIMULATED_DEVICES, entries "port=serial"
+// separated by ';', e.g. "COM3=0123;COM4=0456"; unset or empty, there are none. A sensor yields a frame
+// every 1/fps seconds: a load circling the mat once every 4 seconds, raw values up to 1000 falling off
+// from its centre. A port taken out of the setting while it is read fails like an unplugged device.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -16,8 +15,8 @@ namespace BrisaVo.SDK.Devices
     public class SimulatedSensor
     {
         public const string Setting = "BRISAVO_SIMULATED_DEVICES";
-        public const string Firmware = "7.00";
 
+        private readonly string _port;
         private readonly Size _frameSize;
         private readonly int _fps;
         private readonly DateTime _start = DateTime.Now;
@@ -25,12 +24,10 @@ namespace BrisaVo.SDK.Devices
 
         private SimulatedSensor(string port, Size frameSize, int fps)
         {
-            Port = port;
+            _port = port;
             _frameSize = frameSize;
             _fps = Math.Max(1, fps);
         }
-
-        public string Port { get; }
 
         /// <summary>
         /// Port to serial number, as the setting gives them.
@@ -68,9 +65,9 @@ namespace BrisaVo.SDK.Devices
             {
                 Thread.Sleep(wait);
             }
-            if (!Ports().ContainsKey(Port))
+            if (!Ports().ContainsKey(_port))
             {
-                throw new IOException($"The device on port '{Port}' does not answer.");
+                throw new IOException($"The device on port '{_port}' does not answer.");
             }
             _count++;
 

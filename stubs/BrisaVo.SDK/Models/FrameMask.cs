@@ -3,7 +3,6 @@
 using System;
 using System.Drawing;
 using BrisaVo.SDK.Calibration;
-using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Serialization;
 
 namespace BrisaVo.SDK.Models
@@ -84,7 +83,6 @@ namespace BrisaVo.SDK.Models
 
         public static FrameMask Or(FrameMask a, FrameMask b)
         {
-            checkSameSize(a, b);
             var result = new FrameMask(a.Size);
             for (var i = 0; i < result.data.Length; i++)
             {
@@ -98,7 +96,6 @@ namespace BrisaVo.SDK.Models
         /// </summary>
         public void And(FrameMask other)
         {
-            checkSameSize(this, other);
             for (var i = 0; i < data.Length; i++)
             {
                 data[i] = data[i] && other.data[i];
@@ -107,26 +104,15 @@ namespace BrisaVo.SDK.Models
 
         public static void Copy(FrameMask source, FrameMask dest)
         {
-            checkSameSize(source, dest);
             Array.Copy(source.data, dest.data, source.data.Length);
         }
 
+        /// <summary>
+        /// Only DrawnMask's override is called.
+        /// </summary>
         public virtual FrameMask applyOffsetAndCut(Point location, Size size)
         {
-            if (location.X == 0 && location.Y == 0 && size.Width == width && size.Height == height)
-            {
-                return this;
-            }
-            if (location.X < 0 || location.Y < 0 || location.X + size.Width > width || location.Y + size.Height > height)
-            {
-                throw new MxWrongFrameSizeException($"Can't cut a mask of size ({size.Width},{size.Height}) at ({location.X},{location.Y}) from a mask of size ({width},{height}).");
-            }
-            var result = new FrameMask(size);
-            for (var y = 0; y < size.Height; y++)
-            {
-                Array.Copy(data, (location.Y + y) * width + location.X, result.data, y * size.Width, size.Width);
-            }
-            return result;
+            throw new NotSupportedException();
         }
 
         public virtual void GetObjectData(MxSerializationInfo info)
@@ -134,14 +120,6 @@ namespace BrisaVo.SDK.Models
             info.AddValue("width", width);
             info.AddValue("height", height);
             info.AddValue("data", data);
-        }
-
-        private static void checkSameSize(FrameMask a, FrameMask b)
-        {
-            if (a.width != b.width || a.height != b.height)
-            {
-                throw new MxWrongFrameSizeException($"Masks of size ({a.width},{a.height}) and ({b.width},{b.height}) don't match.");
-            }
         }
     }
 }

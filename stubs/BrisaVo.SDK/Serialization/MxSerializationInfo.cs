@@ -1,7 +1,5 @@
 // Stand-in for the device maker's SDK: the named values an object writes and is rebuilt from.
-using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 
 namespace BrisaVo.SDK.Serialization
 {
@@ -9,11 +7,11 @@ namespace BrisaVo.SDK.Serialization
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        internal IEnumerable<KeyValuePair<string, object>> Values => _values;
+        internal IReadOnlyDictionary<string, object> Values => _values;
 
         /// <summary>
-        /// Values are null, primitives, strings, DateTime, TimeSpan, enums, arrays and List&lt;T&gt; of
-        /// these, and IMxSerializable objects.
+        /// Values are null, bool, int, double, DateTime, strings, IMxSerializable objects, and arrays of primitives
+        /// or of these.
         /// </summary>
         public void AddValue(string name, object value)
         {
@@ -22,11 +20,7 @@ namespace BrisaVo.SDK.Serialization
 
         public object GetValue(string name)
         {
-            if (!_values.TryGetValue(name, out var value))
-            {
-                throw new SerializationException($"No value named '{name}'.");
-            }
-            return value;
+            return _values[name];
         }
 
         public T Get<T>(string name, T defaultValue)
@@ -41,7 +35,7 @@ namespace BrisaVo.SDK.Serialization
 
         public int GetInt32(string name)
         {
-            return Convert.ToInt32(GetValue(name));
+            return (int)GetValue(name);
         }
 
         public string GetString(string name)

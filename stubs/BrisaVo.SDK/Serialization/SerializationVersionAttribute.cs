@@ -1,4 +1,5 @@
-// Stand-in for the device maker's SDK: the version of a class's layout in the binary format.
+// Stand-in for the device maker's SDK: the version of a class's layout in the binary format. The stand-in
+// knows one layout per class and writes no version.
 using System;
 
 namespace BrisaVo.SDK.Serialization
@@ -8,9 +9,6 @@ namespace BrisaVo.SDK.Serialization
     {
         public SerializationVersionAttribute(int version)
         {
-            Version = version;
         }
-
-        public int Version { get; }
     }
 }

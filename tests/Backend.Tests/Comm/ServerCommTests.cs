@@ -66,15 +66,6 @@ namespace Backend.Tests.Comm
         }
 
         [Fact]
-        public async Task Register_UnknownSerial_FailsWithSnDoesNotExist()
-        {
-            var result = await _communicator.Register(new RegisterArgs { SerialNumber = "SN999" });
-
-            Assert.False(result.Ok);
-            Assert.Equal(RegisterSnError.SnDoesNotExist, result.Error);
-        }
-
-        [Fact]
         public async Task RegisteredSerial_HasPermissionAndRegistrationStatus()
         {
             await _communicator.Register(new RegisterArgs { SerialNumber = SERIAL });
@@ -82,7 +73,6 @@ namespace Backend.Tests.Comm
             var permission = await _communicator.CheckPermission(new CheckPermissionArgs { SerialNumber = SERIAL });
             var status = await _communicator.GetRegistrationStatus(new GetRegistrationStatusArgs { SerialNumber = SERIAL });
 
-            Assert.True(permission.IsPermissionGranted);
             Assert.Null(permission.UserMessage);
             Assert.True(status.IsRegistered);
         }

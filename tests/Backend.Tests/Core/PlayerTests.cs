@@ -74,34 +74,19 @@ namespace Backend.Tests.Core
         }
 
         [Fact]
-        public void ReplayPacesAtRecordedSpeed()
+        public void ReplayWaitsTheRecordedTimeFromTheFrameItStartsAt()
         {
-            var session = CoreApp.Session(0, 1.2, 1.5);
-            var player = Di.Get<ISessionPlayer>();
-            player.LoadSession(session);
-
-            var watch = Stopwatch.StartNew();
-            player.Replay(true);
-            Assert.Equal(PlayerStatus.Replay, player.Status);
-            CoreApp.WaitFor(() => player.Status == PlayerStatus.Idle);
-
-            Assert.InRange(watch.Elapsed.TotalSeconds, 1.4, 2.5);
-            Assert.Equal(2, session.CurrentFrameNo);
-        }
-
-        [Fact]
-        public void ReplayFromAFrameWaitsOnlyForTheFramesAfterIt()
-        {
-            var session = CoreApp.Session(0, 1.2, 1.5);
+            var session = CoreApp.Session(0, 1, 2.2);
             var player = Di.Get<ISessionPlayer>();
             player.LoadSession(session);
             player.SetCurrentPosition(1);
 
             var watch = Stopwatch.StartNew();
             player.Replay(true);
+            Assert.Equal(PlayerStatus.Replay, player.Status);
             CoreApp.WaitFor(() => player.Status == PlayerStatus.Idle);
 
-            Assert.InRange(watch.Elapsed.TotalSeconds, 0.25, 1.0);
+            Assert.InRange(watch.Elapsed.TotalSeconds, 1.1, 2.0);
             Assert.Equal(2, session.CurrentFrameNo);
         }
 

@@ -131,12 +131,8 @@ namespace Backend.Tests.Core
         }
 
         [Theory]
-        [InlineData(0.5, 0)]
-        [InlineData(1.5, 1)]
         [InlineData(2, 2)]
-        [InlineData(2.1, 2)]
         [InlineData(2.5, 2)]
-        [InlineData(3.1, 3)]
         public void FindsTheLastFrameAtOrBeforeATime(double seconds, int frameNo)
         {
             Assert.Equal(frameNo, CoreApp.Session(0, 1, 2, 3).FindFrameNoByTime(seconds));

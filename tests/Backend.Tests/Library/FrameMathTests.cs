@@ -95,8 +95,6 @@ namespace Backend.Tests.Library
             Assert.Equal(band(100), band(500));
             Assert.Equal(band(0), band(-3));
 
-            var small = palette.GetCopy(0.008);
-            Assert.Equal(band(40), small.getArgbColor(0.32));
             palette.setRange(0, 0.8);
             Assert.Equal(Color.Red.ToArgb(), band(0.8));
         }

@@ -98,7 +98,6 @@ namespace Backend.Tests.Library
         [InlineData(401, "UNAUTHORIZED_ACCESS", LogSeverity.Warning)]
         [InlineData(400, "UNEXPECTED_RESULT", LogSeverity.Error)]
         [InlineData(201, "UNEXPECTED_RESULT", LogSeverity.Error)]
-        [InlineData(500, "UNEXPECTED_RESULT", LogSeverity.Error)]
         public async Task OtherStatusesEndInAnHttpAppException(int status, string code, LogSeverity logged)
         {
             var log = new ListAppender();

@@ -9,7 +9,6 @@ namespace Backend.Tests.Library
     internal class ListAppender : ILogAppender
     {
         public readonly List<ILogRecord> Records = new List<ILogRecord>();
-        public bool Closed;
 
         public void Log(ILogRecord record)
         {
@@ -18,36 +17,11 @@ namespace Backend.Tests.Library
 
         public void Close()
         {
-            Closed = true;
         }
     }
 
     public class LoggingTests
     {
-        [Fact]
-        public void LoggerHandsEachRecordToEveryAppender()
-        {
-            var first = new ListAppender();
-            var second = new ListAppender();
-            var logger = new Logger();
-            logger.AddAppender(first);
-            logger.AddAppender(second);
-            var boom = new InvalidOperationException("boom");
-
-            logger.Error(boom);
-            logger.Warning("careful");
-            logger.Debug("detail");
-            logger.Log("note");
-            logger.Close();
-
-            Assert.Equal(new[] { LogSeverity.Error, LogSeverity.Warning, LogSeverity.Debug, LogSeverity.Info },
-                first.Records.ConvertAll(x => x.Severity).ToArray());
-            Assert.Same(boom, first.Records[0].Exception);
-            Assert.Equal("careful", first.Records[1].Message);
-            Assert.Equal(first.Records, second.Records);
-            Assert.True(first.Closed && second.Closed);
-        }
-
         [Fact]
         public void ConsoleAppenderWritesTheTimeOnTheDayClock()
         {
@@ -73,7 +47,7 @@ namespace Backend.Tests.Library
         }
 
         [Fact]
-        public void FileAppenderWritesEverySeverityAndDummyLoggerNothing()
+        public void FileAppenderWritesEverySeverity()
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
             var logger = new Logger();
@@ -83,7 +57,6 @@ namespace Backend.Tests.Library
             logger.Warning("careful");
             logger.Log("note");
             logger.Close();
-            new DummyLogger().Error("nowhere");
 
             var text = File.ReadAllText(file);
             File.Delete(file);

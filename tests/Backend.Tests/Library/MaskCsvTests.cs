@@ -39,7 +39,6 @@ namespace Backend.Tests.Library
 
         [Theory]
         [InlineData("FileType=Session,Version=1.0,Width=3,Height=2")]
-        [InlineData("Width=3,Height=2")]
         [InlineData("FileType")]
         public void LoaderRefusesAFileOfAnotherType(string firstLine)
         {

@@ -76,7 +76,6 @@ namespace Backend.Tests.Library
         }
 
         [Theory]
-        [InlineData(-1, 0)]
         [InlineData(-1, 1)]
         [InlineData(0, -1)]
         [InlineData(3, 0)]

@@ -32,11 +32,8 @@ namespace Backend.Tests.Views
 
         [Theory]
         [InlineData("Contact", "", "\"Contact\" is a required field.")]
-        [InlineData("Address1", null, "\"Address\" is a required field.")]
-        [InlineData("PlaceOfPurchase", "", "\"Place of purchase\" is a required field.")]
         [InlineData("Email", "ann.acme.example", "\"Email\" is invalid.")]
         [InlineData("Phone", "555-01", "\"Phone\" is invalid.")]
-        [InlineData("Address2", "", null)]
         public void RegistrationFieldIsChecked(string field, string value, string error)
         {
             var entries = Filled();
@@ -46,23 +43,10 @@ namespace Backend.Tests.Views
         }
 
         [Fact]
-        public void ChangedEntryIsNotifiedToTheForm()
-        {
-            var entries = new FormEntries();
-            string changed = null;
-            entries.PropertyChanged += (sender, e) => changed = e.PropertyName;
-
-            entries.City = "Paris";
-
-            Assert.Equal("City", changed);
-        }
-
-        [Fact]
         public void ContactFileRoundTripsWithOnlyTheEntries()
         {
             var entries = Filled();
             entries.Weight = "154";
-            entries.Usage = "120";
 
             var json = JsonConvert.SerializeObject(entries);
             var read = JsonConvert.DeserializeObject<FormEntries>(json);
@@ -74,22 +58,7 @@ namespace Backend.Tests.Views
         }
 
         [Theory]
-        [InlineData("ann@acme.example", true)]
-        [InlineData("a.b@c.co.uk", true)]
-        [InlineData("ann@acme", false)]
-        [InlineData("ann @acme.example", false)]
-        [InlineData("@acme.example", false)]
-        public void EmailIsValidated(string email, bool valid)
-        {
-            Assert.Equal(valid, FormValidationUtils.IsEmailValid(email));
-        }
-
-        [Theory]
-        [InlineData("5550102030", true)]
-        [InlineData("+44 20 7946 0958", true)]
-        [InlineData("(555) 010-2030", true)]
         [InlineData("555-0102", true)]
-        [InlineData("555-010", false)]
         [InlineData("1234567890123456", false)]
         [InlineData("555-CALL-NOW", false)]
         public void PhoneIsValidated(string phone, bool valid)

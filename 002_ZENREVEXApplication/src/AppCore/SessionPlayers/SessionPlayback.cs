@@ -81,9 +81,8 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
         {
             try
             { 
-                // Each step sleeps for the current frame's offset from the frame where replay
-                // began (measured toward the session end when going backward), minus the time
-                // elapsed since this moment.
+                // Each step sleeps for the current frame's time distance from the frame where
+                // replay began, minus the time elapsed since this moment.
                 var localTime = DateTime.Now;
                 var startOffset = getExpectedPauseDuration();
                 while (Status == PlayerStatus.Replay && !cancellationToken.IsCancellationRequested)

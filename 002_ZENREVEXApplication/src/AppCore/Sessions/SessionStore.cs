@@ -27,9 +27,5 @@ namespace ZENREVEX.Application.AppCore.Sessions
         {
             _accept(frames);
         }
-
-        public IDataFrame GetFrame(int index) => DataRaw.GetFrame(index);
-
-        public IDataFrameInfo GetFrameInfo(int index) => DataRaw.GetFrameInfo(index);
     }
 }

@@ -14,8 +14,8 @@ namespace ZENREVEX.Application.AppCore.Sessions
 
         /// <summary>
         /// Gives the session a new store over its raw device frames; sessions without them (CSV
-        /// imports, calibrations) stay as they are. The store processes nothing, so the device's
-        /// settings do not change the frames.
+        /// imports) stay as they are. The store processes nothing, so the device's settings do not
+        /// change the frames.
         /// </summary>
         public void Rebuild(IMexDevice device, ISession session)
         {

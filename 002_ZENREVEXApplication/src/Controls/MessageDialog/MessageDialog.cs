@@ -97,16 +97,11 @@ namespace ZENREVEX.Application.Controls.MessageDialog
             return Show(caption, message, MessageBoxButton.YesNo, type);
         }
 
-        // Shown on the UI thread, owned by the main window; image is a MessageBoxImage name.
+        // Shown on the UI thread; image is a MessageBoxImage name.
         private static MessageBoxResult Show(string caption, string message, MessageBoxButton button, string image)
         {
             Enum.TryParse(image, out MessageBoxImage icon);
-            var app = System.Windows.Application.Current;
-            var result = MessageBoxResult.None;
-            app.Dispatcher.Invoke(() => result = app.MainWindow != null
-                ? MessageBox.Show(app.MainWindow, message, caption, button, icon)
-                : MessageBox.Show(message, caption, button, icon));
-            return result;
+            return System.Windows.Application.Current.Dispatcher.Invoke(() => MessageBox.Show(message, caption, button, icon));
         }
     }
 }

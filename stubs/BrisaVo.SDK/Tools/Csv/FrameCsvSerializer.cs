@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Models;
 
 namespace BrisaVo.SDK.Tools.Csv
@@ -22,21 +21,18 @@ namespace BrisaVo.SDK.Tools.Csv
 
         public string GetMatrixHeader(FrameMask mask)
         {
-            return _writer.Combine(cells(mask.Width, mask.Height, null).Select(i => cellName(i, mask.Width)));
+            return header(mask.Width, mask.Height, null);
         }
 
         public string GetHeader(IDataFrame frame, FrameMask selection)
         {
-            return _writer.Combine(cells(frame.Width, frame.Height, selection).Select(i => cellName(i, frame.Width)));
+            return header(frame.Width, frame.Height, selection);
         }
 
         public string Serialize(IDataFrame frame, FrameMask selection, bool scaled)
         {
             var values = frame.GetArray();
-            var selected = cells(frame.Width, frame.Height, selection);
-            return scaled
-                ? _writer.Combine(selected.Select(i => values[i] / frame.Scale))
-                : _writer.Combine(selected.Select(i => values[i]));
+            return _writer.Combine(cells(frame.Width, frame.Height, selection).Select(i => values[i]));
         }
 
         public Frame Deserialize(string line, int height, int width)
@@ -47,10 +43,6 @@ namespace BrisaVo.SDK.Tools.Csv
             }
             var fields = line.Split(_delimiter);
             var start = fields.Length - height * width;
-            if (start < 0)
-            {
-                throw new MxWrongFrameSizeException($"A line of {fields.Length} fields holds no frame of size ({width},{height}).");
-            }
             var milliseconds = 0.0;
             if (start > 0)
             {
@@ -65,15 +57,15 @@ namespace BrisaVo.SDK.Tools.Csv
             return frame;
         }
 
+        private string header(int width, int height, FrameMask selection)
+        {
+            return _writer.Combine(cells(width, height, selection).Select(i => $"[{i % width + 1}:{i / width + 1}]"));
+        }
+
         private static IEnumerable<int> cells(int width, int height, FrameMask selection)
         {
             var selected = selection?.GetArray();
             return Enumerable.Range(0, width * height).Where(i => selected == null || selected[i]);
-        }
-
-        private static string cellName(int index, int width)
-        {
-            return $"[{index % width + 1}:{index / width + 1}]";
         }
     }
 }

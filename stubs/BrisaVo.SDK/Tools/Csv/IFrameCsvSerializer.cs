@@ -16,7 +16,7 @@ namespace BrisaVo.SDK.Tools.Csv
         string GetHeader(IDataFrame frame, FrameMask selection);
 
         /// <summary>
-        /// The values of the selected sensels, row by row; scaled writes them in display units (raw / Scale).
+        /// The raw values of the selected sensels, row by row; the callers pass false for scaled, and it is not read.
         /// </summary>
         string Serialize(IDataFrame frame, FrameMask selection, bool scaled);
 

@@ -2,6 +2,7 @@
 // blank line, a header ("Name", "Psi" and one column per sensel), then one row per mask (1 or 0 per
 // sensel) and one per calibration frame (its type, pressure and raw values).
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using BrisaVo.SDK.Api;
@@ -25,17 +26,17 @@ namespace BrisaVo.SDK.Calibration.Serializers.SensorCalibrations
         {
             var masks = new[] { ("ActiveMask", calibration.ActiveMask), ("HealMask", calibration.HealMask) }
                 .Where(x => x.Item2 != null).ToList();
-            var first = masks.Select(x => x.Item2).FirstOrDefault();
-            var width = first?.Width ?? calibration.Frames.FirstOrDefault()?.Width;
-            var height = first?.Height ?? calibration.Frames.FirstOrDefault()?.Height;
-            if (width == null)
+            var first = calibration.Frames.FirstOrDefault();
+            var size = masks.Count > 0 ? masks[0].Item2.Size
+                : first != null ? new Size(first.Width, first.Height) : Size.Empty;
+            if (size.IsEmpty)
             {
                 yield break;
             }
 
-            yield return _writer.Combine("FileType=SensorCalibration", $"Width={width}", $"Height={height}");
+            yield return _writer.Combine("FileType=SensorCalibration", $"Width={size.Width}", $"Height={size.Height}");
             yield return "";
-            yield return _writer.Combine("Name", "Psi", _frameSerializer.GetMatrixHeader(new FrameMask(new System.Drawing.Size(width.Value, height.Value))));
+            yield return _writer.Combine("Name", "Psi", _frameSerializer.GetMatrixHeader(new FrameMask(size)));
             foreach (var (name, mask) in masks)
             {
                 yield return _writer.Combine(name, "", _writer.Combine(mask.GetArray().Select(x => x ? 1 : 0)));
