@@ -33,7 +33,6 @@ namespace ZenrevexServer
             _routes = new Dictionary<string, Func<HttpListenerRequest, object>>
             {
                 ["api/registration/register"] = r => Register(Read<RegisterArgs>(r)),
-                ["api/registration/status"] = r => RegistrationStatus(Read<GetRegistrationStatusArgs>(r)),
                 ["api/permission/check"] = r => CheckPermission(Read<CheckPermissionArgs>(r)),
                 ["api/fixes/create"] = r => CreateFixRequest(Read<CreateFixRequestArgs>(r)),
                 ["api/fixes/upload"] = Upload,
@@ -127,11 +126,6 @@ namespace ZenrevexServer
             Registrations[args.SerialNumber] = args;
             return new RegisterResult
                 { Ok = true, MxdFileName = Path.GetFileName(mxd), MxdFileData = File.ReadAllBytes(mxd) };
-        }
-
-        private GetRegistrationStatusResult RegistrationStatus(GetRegistrationStatusArgs args)
-        {
-            return new GetRegistrationStatusResult { IsRegistered = Registrations.ContainsKey(args.SerialNumber) };
         }
 
         private CheckPermissionResult CheckPermission(CheckPermissionArgs args)

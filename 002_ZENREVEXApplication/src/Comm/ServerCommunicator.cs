@@ -12,7 +12,6 @@ namespace ZENREVEX.Application.Comm
     public class ServerCommunicator
     {
         private const string REGISTER = "api/registration/register";
-        private const string REGISTRATION_STATUS = "api/registration/status";
         private const string CHECK_PERMISSION = "api/permission/check";
         private const string CREATE_FIX_REQUEST = "api/fixes/create";
         private const string UPLOAD_FILE = "api/fixes/upload";
@@ -31,11 +30,6 @@ namespace ZENREVEX.Application.Comm
         public Task<RegisterResult> Register(RegisterArgs args)
         {
             return _httpTool.Post<RegisterResult>(REGISTER, args, CancellationToken.None);
-        }
-
-        public Task<GetRegistrationStatusResult> GetRegistrationStatus(GetRegistrationStatusArgs args)
-        {
-            return _httpTool.Post<GetRegistrationStatusResult>(REGISTRATION_STATUS, args, CancellationToken.None);
         }
 
         public Task<CheckPermissionResult> CheckPermission(CheckPermissionArgs args)

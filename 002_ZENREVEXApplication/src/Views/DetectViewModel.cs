@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using BrisaVo.App.Logs;
@@ -12,7 +11,6 @@ using ZENREVEX.Application.Tools;
 using ZENREVEX.Application.Tools.GoogleDrive;
 using ZENREVEX.Application.Views.Main;
 using ZENREVEX.Application.Views.Registration;
-using ZENREVEX.Server.Entities.Registration;
 
 namespace ZENREVEX.Application.Views
 {
@@ -40,7 +38,7 @@ namespace ZENREVEX.Application.Views
             OnViewLoaded = Load;
         }
 
-        private async void Load()
+        private void Load()
         {
             var main = _mainWindowViewModel;
             main._isVoicePromptVisible = false;
@@ -57,7 +55,7 @@ namespace ZENREVEX.Application.Views
                 return;
             }
 
-            if (main._device == null && (!FindMxd(main.SelectedDevice.Serial) || !await IsRegistered(main.SelectedDevice.Serial)))
+            if (main._device == null && !FindMxd(main.SelectedDevice.Serial))
             {
                 Register(main.SelectedDevice.Serial);
                 return;
@@ -99,21 +97,6 @@ namespace ZENREVEX.Application.Views
             catch (Exception e)
             {
                 _logger.Error(e, "Getting the device file failed.");
-                return false;
-            }
-        }
-
-        private async Task<bool> IsRegistered(string serial)
-        {
-            try
-            {
-                var result = await _mainWindowViewModel.ServerCommunicator.GetRegistrationStatus(
-                    new GetRegistrationStatusArgs { SerialNumber = serial });
-                return result.IsRegistered;
-            }
-            catch (Exception e)
-            {
-                _logger.Error(e, "Getting the registration status failed.");
                 return false;
             }
         }

@@ -35,7 +35,7 @@ public class VideoViewViewModel:BaseViewModel
     private          ObservableCollection<CameraSourceList>  _cameraList;
     private static   Image?                  _latestFrame;
     private          BitmapImage         _webCamImgSource;
-    private readonly BitmapImage         _blankImage = new();
+    private          BitmapImage         _blankImage;
     private          bool                _isUiBusy;
     private          bool                _isEnabled;
     private          bool                _isVisible;
@@ -77,6 +77,7 @@ public class VideoViewViewModel:BaseViewModel
 
         SetupVideo();
 
+        _blankImage = new BitmapImage();
         _blankImage.BeginInit();
         _blankImage.UriSource        = new Uri(@"pack://application:,,,/ZENREVEX;component/Images/blank.png", UriKind.RelativeOrAbsolute);
         _blankImage.DecodePixelWidth = 188;

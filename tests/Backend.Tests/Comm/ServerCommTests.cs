@@ -66,15 +66,13 @@ namespace Backend.Tests.Comm
         }
 
         [Fact]
-        public async Task RegisteredSerial_HasPermissionAndRegistrationStatus()
+        public async Task RegisteredSerial_HasPermission()
         {
             await _communicator.Register(new RegisterArgs { SerialNumber = SERIAL });
 
             var permission = await _communicator.CheckPermission(new CheckPermissionArgs { SerialNumber = SERIAL });
-            var status = await _communicator.GetRegistrationStatus(new GetRegistrationStatusArgs { SerialNumber = SERIAL });
 
             Assert.Null(permission.UserMessage);
-            Assert.True(status.IsRegistered);
         }
 
         [Fact]
