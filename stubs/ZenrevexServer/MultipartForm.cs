@@ -13,7 +13,7 @@ namespace ZenrevexServer
 {
     public static class MultipartForm
     {
-        private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+        private static readonly Encoding _latin1 = Encoding.GetEncoding(28591);
 
         public static Dictionary<string, byte[]> Read(HttpListenerRequest request)
         {
@@ -22,7 +22,7 @@ namespace ZenrevexServer
             using (var memory = new MemoryStream())
             {
                 request.InputStream.CopyTo(memory);
-                body = Latin1.GetString(memory.ToArray());
+                body = _latin1.GetString(memory.ToArray());
             }
 
             var parts = new Dictionary<string, byte[]>();
@@ -34,7 +34,7 @@ namespace ZenrevexServer
                 if (!name.Success) continue;
                 // The part's content ends with the line break before the next boundary.
                 var content = part.Substring(headerEnd + 4, part.Length - headerEnd - 6);
-                parts[name.Groups[1].Value] = Latin1.GetBytes(content);
+                parts[name.Groups[1].Value] = _latin1.GetBytes(content);
             }
 
             return parts;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using BrisaVo.App.Models;
-using BrisaVo.SDK;
 using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Models;
 using BrisaVo.SDK.Serialization;

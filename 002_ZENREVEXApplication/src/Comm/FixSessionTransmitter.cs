@@ -11,7 +11,7 @@ namespace ZENREVEX.Application.Comm
 {
     public class FixSessionTransmitter : IFixSessionTransmitter
     {
-        private static readonly TimeSpan PollInterval = TimeSpan.FromSeconds(5);
+        private static readonly TimeSpan _pollInterval = TimeSpan.FromSeconds(5);
         private const int MAX_POLLS = 60;
 
         private readonly ServerCommunicator _communicator;
@@ -54,7 +54,7 @@ namespace ZENREVEX.Application.Comm
                         r => r.Ok, SessionTransmissionError.SessionProcessing);
                     if (status.IsFixResultReady) break;
                     if (poll == MAX_POLLS) return new FixTransmissionResult();
-                    await Task.Delay(PollInterval, token).ConfigureAwait(false);
+                    await Task.Delay(_pollInterval, token).ConfigureAwait(false);
                 }
 
                 var mxd = await Step(() => _communicator.DownloadMxd(new DownloadMxdArgs { FixRequestId = id }, token),

@@ -9,15 +9,6 @@ namespace ZENREVEX.Application.Navigators
 {
     public class ViewNavigator : IViewNavigator
     {
-        private static readonly Dictionary<Type, Type> ViewTypes = new Dictionary<Type, Type>
-        {
-            { typeof(DetectViewModel), typeof(Detect) },
-            { typeof(VideoViewViewModel), typeof(VideoView) },
-            { typeof(InstructionViewModel), typeof(Views.Instruction.Instruction) },
-            { typeof(RecordingViewModel), typeof(Recording) },
-            { typeof(SaveAndSendViewModel), typeof(SaveAndSend) }
-        };
-
         private IShell _shell;
 
         public void Setup(IShell shell)
@@ -58,8 +49,16 @@ namespace ZENREVEX.Application.Navigators
         // The view gets the view model kept by Di (not one its XAML may create) and runs its OnViewLoaded.
         private static UserControl CreateView<T>() where T : IViewModel
         {
+            var viewTypes = new Dictionary<Type, Type>
+            {
+                { typeof(DetectViewModel), typeof(Detect) },
+                { typeof(VideoViewViewModel), typeof(VideoView) },
+                { typeof(InstructionViewModel), typeof(Views.Instruction.Instruction) },
+                { typeof(RecordingViewModel), typeof(Recording) },
+                { typeof(SaveAndSendViewModel), typeof(SaveAndSend) }
+            };
             var viewModel = Di.Get<T>();
-            var view = (UserControl)Activator.CreateInstance(ViewTypes[typeof(T)]);
+            var view = (UserControl)Activator.CreateInstance(viewTypes[typeof(T)]);
             view.DataContext = viewModel;
             view.Loaded += (sender, e) => viewModel.OnViewLoaded?.Invoke();
             return view;

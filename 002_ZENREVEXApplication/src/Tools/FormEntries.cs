@@ -8,7 +8,7 @@ namespace ZENREVEX.Application.Tools
     public class FormEntries : INotifyPropertyChanged, IDataErrorInfo
     {
         // The registration fields that must be filled, with the names their labels show.
-        private static readonly Dictionary<string, string> Required = new Dictionary<string, string>
+        private static readonly Dictionary<string, string> _required = new Dictionary<string, string>
         {
             { nameof(Contact), "Contact" }, { nameof(Company), "Company" }, { nameof(Email), "Email" },
             { nameof(Phone), "Phone" }, { nameof(Address1), "Address" }, { nameof(City), "City" },
@@ -41,7 +41,7 @@ namespace ZENREVEX.Application.Tools
         {
             get
             {
-                if (!Required.TryGetValue(columnName, out var field))
+                if (!_required.TryGetValue(columnName, out var field))
                 {
                     return null;
                 }

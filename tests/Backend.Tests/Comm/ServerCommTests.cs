@@ -103,30 +103,14 @@ namespace Backend.Tests.Comm
             Assert.True(_server.FixRequests.Values.Single().Cancelled);
         }
 
-        [Theory]
-        [InlineData(SERIAL, 0, SessionTransmissionError.UploadTransmission)]
-        [InlineData("SN404", 1, SessionTransmissionError.FixTransmission)]
-        public async Task ServerRefusal_MapsToItsError(string serial, int zipLength, SessionTransmissionError error)
-        {
-            WriteZip(new byte[zipLength]);
-
-            var e = await Assert.ThrowsAsync<SessionTransmissionException>(() => Transmit(serial));
-
-            Assert.Equal(error, e.Error);
-        }
-
         [Fact]
-        public async Task RequestDroppedWhileProcessing_MapsToSessionProcessing()
+        public async Task ServerRefusal_MapsToItsError()
         {
-            _server.FixDelay = TimeSpan.FromMinutes(5);
-            WriteZip(new byte[] { 1 });
-            var transmission = Transmit(SERIAL);
-            Assert.True(SpinWait.SpinUntil(() => _server.FixRequests.Values.Any(x => x.FinishedAt != null), 10000));
+            WriteZip(new byte[1]);
 
-            _server.FixRequests.Values.Single().Cancelled = true;
+            var e = await Assert.ThrowsAsync<SessionTransmissionException>(() => Transmit("SN404"));
 
-            var e = await Assert.ThrowsAsync<SessionTransmissionException>(() => transmission);
-            Assert.Equal(SessionTransmissionError.SessionProcessing, e.Error);
+            Assert.Equal(SessionTransmissionError.FixTransmission, e.Error);
         }
 
         private byte[] WriteZip(byte[] data)

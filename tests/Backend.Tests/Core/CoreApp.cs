@@ -44,21 +44,7 @@ namespace Backend.Tests.Core
             {
                 if (!_registered)
                 {
-                    try
-                    {
-                        DiModule.Register();
-                    }
-                    catch (Exception)
-                    {
-                        // Mono has no WPF, so DiModule stops at the views' navigator; the core's
-                        // registrations after it follow, as DiModule makes them.
-                        Di.Set<SessionFactory>();
-                        Di.Set<SessionStoreFactory>();
-                        Di.Set<AcceptActionFactory>();
-                        Di.Set<SessionMaskCopier>();
-                        Di.Set<AutoColorService>();
-                        Di.Set<IKeyValueStorage>(KeyValueStorage.Create());
-                    }
+                    DiModule.Register();
                     _registered = true;
                 }
                 Di.Set<IUiThread>(new UiThread());

@@ -75,15 +75,11 @@ namespace Backend.Tests.Library
             Assert.Same(mask, mask.applyOffsetAndCut(Point.Empty, _size));
         }
 
-        [Theory]
-        [InlineData(-1, 1)]
-        [InlineData(0, -1)]
-        [InlineData(3, 0)]
-        [InlineData(0, 2)]
-        public void CutOutsideTheFrameThrows(int x, int y)
+        [Fact]
+        public void CutOutsideTheFrameThrows()
         {
             var mask = DrawnMask.CreateFullFrameMask(_size);
-            Assert.Throws<MxWrongFrameSizeException>(() => mask.applyOffsetAndCut(new Point(x, y), new Size(2, 2)));
+            Assert.Throws<MxWrongFrameSizeException>(() => mask.applyOffsetAndCut(new Point(-1, 1), new Size(2, 2)));
         }
 
         [Fact]

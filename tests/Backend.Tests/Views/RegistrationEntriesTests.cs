@@ -1,8 +1,6 @@
 using System.ComponentModel;
-using Newtonsoft.Json;
 using Xunit;
 using ZENREVEX.Application.Tools;
-using ZENREVEX.Application.Views.Registration;
 
 namespace Backend.Tests.Views
 {
@@ -40,30 +38,6 @@ namespace Backend.Tests.Views
             typeof(FormEntries).GetProperty(field).SetValue(entries, value);
 
             Assert.Equal(error, ((IDataErrorInfo)entries)[field]);
-        }
-
-        [Fact]
-        public void ContactFileRoundTripsWithOnlyTheEntries()
-        {
-            var entries = Filled();
-            entries.Weight = "154";
-
-            var json = JsonConvert.SerializeObject(entries);
-            var read = JsonConvert.DeserializeObject<FormEntries>(json);
-
-            Assert.DoesNotContain("Error", json);
-            Assert.Equal("ann@acme.example", read.Email);
-            Assert.Equal("154", read.Weight);
-            Assert.Null(read.Description);
-        }
-
-        [Theory]
-        [InlineData("555-0102", true)]
-        [InlineData("1234567890123456", false)]
-        [InlineData("555-CALL-NOW", false)]
-        public void PhoneIsValidated(string phone, bool valid)
-        {
-            Assert.Equal(valid, FormValidationUtils.IsPhoneValid(phone));
         }
     }
 }

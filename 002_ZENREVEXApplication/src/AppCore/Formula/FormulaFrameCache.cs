@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrisaVo.App.Models;
-using BrisaVo.SDK.Extensions;
 
 namespace ZENREVEX.Application.AppCore.Formula
 {

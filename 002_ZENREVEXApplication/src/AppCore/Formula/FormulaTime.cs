@@ -5,7 +5,6 @@
  */
 using System.Collections.Generic;
 using BrisaVo.SDK.Calibration;
-using BrisaVo.SDK.Extensions;
 using BrisaVo.SDK.Models;
 
 namespace ZENREVEX.Application.AppCore.Formula

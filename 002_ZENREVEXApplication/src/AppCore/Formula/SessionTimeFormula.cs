@@ -2,7 +2,6 @@
  * Stores each frame's time in seconds since the first frame this formula instance received.
  */
 using System;
-using BrisaVo.SDK.Extensions;
 using BrisaVo.SDK.Models;
 
 namespace ZENREVEX.Application.AppCore.Formula

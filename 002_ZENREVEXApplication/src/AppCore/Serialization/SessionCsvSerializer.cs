@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using BrisaVo.App.Masks;
 using BrisaVo.App.Sessions;
-using BrisaVo.SDK;
 using BrisaVo.SDK.Api;
 using BrisaVo.SDK.Calibration;
 using BrisaVo.SDK.Calibration.Serializers.SensorCalibrations;

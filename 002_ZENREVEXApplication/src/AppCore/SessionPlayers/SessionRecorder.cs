@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using BrisaVo.App.Devices;
 using BrisaVo.App.Extensions;
 using BrisaVo.App.Logs;
-using BrisaVo.SDK;
 using BrisaVo.SDK.Devices;
 using BrisaVo.SDK.Exceptions;
 using BrisaVo.SDK.Models;
