@@ -101,7 +101,7 @@ namespace BrisaVo.App.Visualization
             res.Set(0, res.Height - 1, f.Get(0, f.Height - 1));
             res.Set(res.Width - 1, 0, f.Get(f.Width - 1, 0));
             res.Set(res.Width - 1, res.Height - 1, f.Get(f.Width - 1, f.Height - 1));
-            for (int x = 0; x < f.Width; x += (f.Width - 1))
+            for (int x = 0; x < f.Width; x += Math.Max(1, f.Width - 1))
             {
                 for (int y = 1; y < f.Height; y++)
                     res.Set(x, y, (ushort)((f.Get(x, y - 1) + f.Get(x, y) + 0.5) / 2));

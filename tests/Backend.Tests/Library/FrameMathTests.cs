@@ -78,6 +78,11 @@ namespace Backend.Tests.Library
             Zoom.zoom(frame, output, 4, 4, true, null);
 
             Assert.Equal(new[] { 0, 2, 4, 6, 2, 4, 6, 8, 4, 6, 8, 10, 6, 8, 10, 12 }, output);
+
+            var column = NewFrame(1, 2, (0, 1, 8));
+            var columnOutput = new int[2 * 4];
+            Zoom.zoom(column, columnOutput, 4, 2, true, null);
+            Assert.Equal(new[] { 0, 0, 2, 2, 4, 4, 6, 6 }, columnOutput);
         }
 
         [Fact]
