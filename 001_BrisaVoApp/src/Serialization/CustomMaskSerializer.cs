@@ -156,7 +156,10 @@ namespace BrisaVo.App.Serialization
         {
             using(var enumerator = sources.GetEnumerator())
             {
-                enumerator.MoveNext();
+                if (!enumerator.MoveNext())
+                {
+                    yield break;
+                }
                 var parameters = ReadParameters(enumerator.Current);
                 if (!parameters.ContainsKey(PARAMETER_FILE_TYPE) || parameters[PARAMETER_FILE_TYPE] != CURRENT_TYPE)
                 {

@@ -172,7 +172,7 @@ namespace BrisaVo.App.Visualization
                     if (activeMask.Get(x, y)) { sum += f.Get(x, y); num++; }
                     // Mean of the active neighbours rounded half up, so active values 3 and 4 give
                     // 3.5 + 0.5, stored as 4.
-                    res.Set(x, y, (ushort)(sum / num + 0.5));
+                    res.Set(x, y, (ushort)(num == 0 ? 0 : sum / num + 0.5));
                 }
             }
 
