@@ -123,11 +123,18 @@ namespace Backend.Tests.Core
             new MexChartConfig { ChartType = (ChartTypes)2 };
             var storage = Di.Get<IKeyValueStorage>();
             storage.Set("WINDOW", new Point(800, 600));
+            storage.Set("NOTE", new string('x', 500));
+            storage.Save();
+            storage.Set("NOTE", "short");
             storage.Save();
 
+            var saved = new MemoryStream();
+            SdkServiceLocator.Serializer().Serialize(saved, storage);
+            Assert.Equal(saved.ToArray(), File.ReadAllBytes(Path.Combine(MexConfig.Folder.App, "devmex_settings.mx")));
             Di.Set<IKeyValueStorage>(KeyValueStorage.Create());
             Assert.Equal((ChartTypes)2, new MexChartConfig().ChartType);
             Assert.Equal(new Point(800, 600), Di.Get<IKeyValueStorage>().Get("WINDOW", Point.Empty));
+            Assert.Equal("short", Di.Get<IKeyValueStorage>().Get("NOTE"));
         }
 
         [Theory]

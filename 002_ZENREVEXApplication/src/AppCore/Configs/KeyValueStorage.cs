@@ -61,7 +61,7 @@ namespace ZENREVEX.Application.AppCore.Configs
 
         public void Save()
         {
-            using (var stream = File.OpenWrite(GetFileName()))
+            using (var stream = File.Create(GetFileName()))
             {
                 _binarySerializer.Serialize(stream, this);
             }
