@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -70,7 +71,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
 
         static string SearchFileName(string searchSerialNumber)
         {
-            if (!Perform(searchSerialNumber, "Search"))
+            if (Perform(searchSerialNumber, "Search"))
                 return data?.FileName;
             else
                 return null;
@@ -78,7 +79,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
 
         static FileContent SearchFiles(string searchSerialNumber)
         {
-            if (!Perform(searchSerialNumber, "Download"))
+            if (Perform(searchSerialNumber, "Download"))
                 return data;
             else
                 return null;
@@ -145,7 +146,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                                             {
                                                 foreach (var file in MXDFiles.OrderByDescending(x => x.ModifiedTime).Take(1))
                                                 {
-                                                    if ((data = DownloadFileToMemory(_service, file)).FileData.Length > 0 && ActivityLog(type, _service, searchSerialNumber, logFolder))
+                                                    if ((data = DownloadFileToMemory(_service, file))?.FileData.Length > 0 && ActivityLog(type, _service, searchSerialNumber, logFolder))
                                                         return true;
                                                 }
                                             }
@@ -225,6 +226,10 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             {
                 DisplayError(ex.Message);
             }
+            finally
+            {
+                _service.Dispose();
+            }
             return false;
         }
 
@@ -232,7 +237,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
         {
             SmtpClient mailClient = new SmtpClient("secure.emailsrvr.com", 587)
             {
-                Credentials = new NetworkCredential("ticket-sender@vendor.example", "<SMTP_PASSWORD>"),
+                Credentials = new NetworkCredential(ConfigurationManager.AppSettings["TicketMailUser"], ConfigurationManager.AppSettings["TicketMailPassword"]),
                 EnableSsl = true
             };
 
@@ -257,7 +262,9 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             {
                 mailMessage.Attachments.Add(new Attachment(attachment));
             }
-            mailClient.Send(mailMessage);
+            using (mailClient)
+            using (mailMessage)
+                mailClient.Send(mailMessage);
         }
 
         static FormEntries GetContactInfo()
@@ -359,10 +366,10 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             catch (Exception ex)
             {
                 DisplayError("Logging: \n" + ex.Message);
-                return true;
+                return false;
             }
 
-            return false;
+            return true;
         }
 
         static void ArchiveFiles(DriveService _service, string targetFolderId, IList<Google.Apis.Drive.v3.Data.File> targetFolder, string fileName)
@@ -392,7 +399,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                     //Get new Id
                     newFolderId = subFolders.Where(x => x.Name == "Archive").ToList()[0].Id;
 
-                foreach (var mxdFile in targetFolder.Where(x => x.Name != fileName))
+                foreach (var mxdFile in targetFolder.Where(x => x.Name != fileName && x.Id != newFolderId))
                 {
 
                     Google.Apis.Drive.v3.Data.File newFile = new Google.Apis.Drive.v3.Data.File()
@@ -426,7 +433,6 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             // Add a handler which will be notified on progress changes.
             // It will notify on each chunk download and when the
             // download is completed or failed.
-            request.Download(stream);
             request.MediaDownloader.ProgressChanged += progress =>
             {
                 switch (progress.Status)
@@ -436,6 +442,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                         break;
                 }
             };
+            request.Download(stream);
 
             if (stream.Length <= 0)
                 return null;
