@@ -27,7 +27,7 @@ namespace ZENREVEX.Application.AppCore.Extensions
                 return;
             }
 
-            if (selectedIndex >= comboBox.Items.Count)
+            if (selectedIndex >= comboBox.Items.Count || selectedIndex < 0)
             {
                 if (selectFirstItemByDefault)
                 {
@@ -58,7 +58,7 @@ namespace ZENREVEX.Application.AppCore.Extensions
                 return;
             }
 
-            if (selectedIndex >= comboBox.Items.Count)
+            if (selectedIndex >= comboBox.Items.Count || selectedIndex < 0)
             {
                 if (selectFirstItemByDefault)
                 {

@@ -9,9 +9,9 @@ namespace ZENREVEX.Application.Views.Registration
 
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            if ((value as ComboBoxItem) != null)
+            if (value == null || (value as ComboBoxItem) != null)
             {
-                if (string.IsNullOrEmpty(((ComboBoxItem)value).Content?.ToString()))
+                if (string.IsNullOrEmpty((value as ComboBoxItem)?.Content?.ToString()))
                 {
                     var errorValue = "\"" + FieldName + "\" is a required field.";
                     return new ValidationResult(false, errorValue);
