@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BrisaVo.App.Masks;
@@ -107,7 +108,16 @@ namespace Backend.Tests.Core
         public void ExportsASessionAsCsv()
         {
             var path = Path.Combine(_folder, "walk.csv");
-            Di.Get<SessionCsvSerializer>().SerializeAndSave(path, CoreApp.Session(0, 1.5));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Di.Get<SessionCsvSerializer>().SerializeAndSave(path, CoreApp.Session(0, 1.5));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             var lines = File.ReadAllLines(path);
             Assert.Equal(5, lines.Length);

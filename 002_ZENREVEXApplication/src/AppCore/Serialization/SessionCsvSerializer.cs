@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BrisaVo.App.Masks;
 using BrisaVo.App.Sessions;
@@ -31,7 +32,7 @@ namespace ZENREVEX.Application.AppCore.Serialization
 
         public SessionCsvSerializer(ICsvParser csvParser)
         {
-            csvParser = SdkServiceLocator.CsvParser();
+            csvParser = csvParser ?? SdkServiceLocator.CsvParser();
             _csvWriter = new CsvWriter(csvParser.Delimiter);
             _frameSerializer = SdkServiceLocator
                 .FrameCsvSerializerFactory()
@@ -110,8 +111,8 @@ namespace ZENREVEX.Application.AppCore.Serialization
             if (session.FramesCount == 0) { yield break; }
 
             IDataFrame zeroFrame = session.GetFrame(0);
-            var startDate = zeroFrame.TimeStamp.ToString("MM/dd/yyyy");
-            var startTime = zeroFrame.TimeStamp.ToString("HH:mm:ss.fff");
+            var startDate = zeroFrame.TimeStamp.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+            var startTime = zeroFrame.TimeStamp.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture);
 
             yield return "Start time: " + startDate + " " + startTime;
             // The header joins the frame number and relative time columns with the frame
@@ -122,10 +123,10 @@ namespace ZENREVEX.Application.AppCore.Serialization
             {
                 IDataFrame frame = session.GetFrame(i);
                 TimeSpan timeSpan = frame.TimeStamp - zeroFrame.TimeStamp;
-                // Relative time is in milliseconds with two decimals: 1.5 s is 15,000,000 ticks,
-                // and 15000000 / 1e7 * 1000 = 1500.00.
-                string totalMilliseconds = string.Format("{0:0.00}", timeSpan.Ticks / 1e7 * 1000.0);
-                yield return $"{i},{totalMilliseconds},{_frameSerializer.Serialize(frame, selection, false)}";
+                // Relative time is in milliseconds with two decimals and a decimal point whatever the
+                // culture: 1.5 s is 15,000,000 ticks, and 15000000 / 1e7 * 1000 = 1500.00.
+                string totalMilliseconds = string.Format(CultureInfo.InvariantCulture, "{0:0.00}", timeSpan.Ticks / 1e7 * 1000.0);
+                yield return _csvWriter.Combine(i.ToString(), totalMilliseconds, _frameSerializer.Serialize(frame, selection, false));
             }
         }
 
