@@ -5,8 +5,11 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using BrisaVo.App.Masks;
+using BrisaVo.App.Models;
+using BrisaVo.App.Sessions;
 using BrisaVo.App.Settings;
 using BrisaVo.SDK.Api;
+using BrisaVo.SDK.Models;
 using Xunit;
 using ZENREVEX.Application;
 using ZENREVEX.Application.AppCore.Configs;
@@ -153,6 +156,20 @@ namespace Backend.Tests.Core
         public void FindsTheLastFrameAtOrBeforeATime(double seconds, int frameNo)
         {
             Assert.Equal(frameNo, CoreApp.Session(0, 1, 2, 3).FindFrameNoByTime(seconds));
+        }
+
+        [Fact]
+        public void CopiesASessionWithoutRawData()
+        {
+            var data = new SessionData(CoreApp.FrameSize, "s", BrisaVoDataUnits.Base) { Device = CoreApp.Device() };
+            foreach (var frame in CoreApp.Frames(0, 1, 2))
+            {
+                data.AddFrame(frame);
+            }
+
+            var copy = new Session(data).Copy(new Range(1, 2));
+            Assert.Equal(2, copy.FramesCount);
+            Assert.Null(copy.DataRaw);
         }
     }
 }

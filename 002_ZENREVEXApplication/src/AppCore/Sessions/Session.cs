@@ -114,7 +114,8 @@ namespace ZENREVEX.Application.AppCore.Sessions
 
         /// <summary>
         /// Binary search over frame timestamps measured from the first frame: returns the index
-        /// whose offset equals the time exactly, otherwise the final value of finish. Example with
+        /// whose offset equals the time exactly, otherwise the final value of finish (the last frame
+        /// at or before the time, or 0 when the time comes before every frame). Example with
         /// frames at 0, 1, 2 and 3 s and a time of 1.5 s: center 1 (1 s) moves start to 2, center 2
         /// (2 s) moves finish to 1, the loop ends and 1 is returned.
         /// </summary>
@@ -145,7 +146,7 @@ namespace ZENREVEX.Application.AppCore.Sessions
                     return center;
                 }
             }
-            return finish;
+            return Math.Max(finish, 0);
         }
 
         public void AcceptStore(ISessionStore store)
@@ -167,9 +168,9 @@ namespace ZENREVEX.Application.AppCore.Sessions
 
         public ISession Copy(Range range)
         {
-            // Both sets are cut to the same range; the two-data constructor then takes the copy's
-            // name from the processed set and gives it a new Id.
-            var dataRaw = DataRaw.Copy(range);
+            // Both sets (the raw one when there is one) are cut to the same range; the two-data
+            // constructor then takes the copy's name from the processed set and gives it a new Id.
+            var dataRaw = DataRaw?.Copy(range);
             var data = Data.Copy(range);
             return new Session(dataRaw, data);
         }
