@@ -107,6 +107,18 @@ namespace Backend.Tests.Core
         }
 
         [Fact]
+        public void DisposingDuringReplayStopsThePlayer()
+        {
+            var player = Di.Get<ISessionPlayer>();
+            player.LoadSession(CoreApp.Session(0, 1, 2));
+            player.Replay(true);
+            player.Dispose();
+
+            Assert.Equal(PlayerStatus.Idle, player.Status);
+            Di.Get<IDispatcher>().Dispatch(Command.DRAW_NEXT_FRAME);
+        }
+
+        [Fact]
         public void NextAndPreviousFrameCommandsStayInsideTheSession()
         {
             var session = CoreApp.Session(0, 0.1, 0.2);

@@ -63,6 +63,7 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
         /// </summary>
         bool _isDrawing = false;
         private List<IPlayerPerformer> _performersList = new List<IPlayerPerformer>();
+        private readonly Action _unsubscribeCommands;
 
         public SessionPlayer(
             IUiThread uiThread, 
@@ -90,9 +91,9 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
             autoColorService.Init(this);
 
             // Next and previous frame commands move the position only while idle, but they redraw
-            // the current frame either way.
-            commander.SubscribeCommand(Command.DRAW_NEXT_FRAME, DrawNext);
-            commander.SubscribeCommand(Command.DRAW_PREV_FRAME, DrawPrevious);
+            // the current frame either way; Dispose unsubscribes them.
+            _unsubscribeCommands = commander.SubscribeCommand(Command.DRAW_NEXT_FRAME, DrawNext);
+            _unsubscribeCommands += commander.SubscribeCommand(Command.DRAW_PREV_FRAME, DrawPrevious);
         }
 
         public bool HasSession() => _session != null;
@@ -203,10 +204,12 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
             ChangeStatus(PlayerStatus.Replay);
 
             // The replay draw thread does not loop, so it redraws only when playback changes the
-            // current frame; when playback ends, ProcessFinishedTask stops the player.
+            // current frame; when playback ends, ProcessFinishedTask stops the player, and a
+            // playback fault it rethrows is shown to the user.
             StartDrawThread(false);
             _sessionPlayback.Start(_session, forward)
-                .ContinueWith(ProcessFinishedTask);
+                .ContinueWith(ProcessFinishedTask)
+                .ContinueWith(x => _errorDialog.Error(x.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private void DisableDrawing()
@@ -452,7 +455,11 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
 
         public void Dispose()
         {
-            // The recorder's Dispose also stops recording and its device.
+            // Stop returns the player to Idle first, so the draw thread leaves its loop and the
+            // completion callbacks find nothing left to stop; the recorder's Dispose also stops its
+            // device.
+            Stop();
+            _unsubscribeCommands();
             _sessionPlayback?.Dispose();
             _sessionRecorder?.Dispose();
             _session = null;
