@@ -13,6 +13,7 @@ namespace ZENREVEX.Application.AppCore.Formula
         public void Calc( FormulaCalcTarget target)
         {
             FormulaMaskSlice[] slices = target.FormulaFrame.Slices;
+            if (slices.Length == 0) { return; }
 
             slices[0].DispersionIndex = 100;
 
