@@ -703,7 +703,7 @@ namespace ZENREVEX.Application.Views.Main
                     UpdateAll();
 
                     var utilityUrl = CommConfig.ServerAddress;
-                    Task.Run(() => { CheckInternetConnection(utilityUrl); }).ConfigureAwait(true);
+                    Task.Run(() => CheckInternetConnection(utilityUrl)).Wait();
                     System.Threading.Thread.Sleep(2500);
 
                     if (HasConnection)
@@ -788,7 +788,7 @@ namespace ZENREVEX.Application.Views.Main
 
         public static int REPETITIONS = 1;
 
-        private static async void CheckInternetConnection(string url = @"http://www.google.com")
+        private static async Task CheckInternetConnection(string url = @"http://www.google.com")
         {
             HasConnection = await InternetConnectionHelper.TestWithWebRequest(url);
         }

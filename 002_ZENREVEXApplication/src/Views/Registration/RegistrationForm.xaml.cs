@@ -81,7 +81,7 @@ namespace ZENREVEX.Application.Views.Registration
         }
 
 
-        private static async void CheckInternetConnection(string url = "http://www.google.com")
+        private static async Task CheckInternetConnection(string url = "http://www.google.com")
         {
             HasConnection = await InternetConnectionHelper.TestWithWebRequest(url);
         }

@@ -108,7 +108,7 @@ namespace ZENREVEX.Application.Views.Registration
 
         private SendSessionViewModel GetViewModel() => (SendSessionViewModel)DataContext;
 
-        private static async void CheckInternetConnection(string url = "http://www.google.com")
+        private static async Task CheckInternetConnection(string url = "http://www.google.com")
         {
             HasConnection = await InternetConnectionHelper.TestWithWebRequest(url);
         }
@@ -158,7 +158,7 @@ namespace ZENREVEX.Application.Views.Registration
             }
             try
             {
-                await Task.Run(() => { CheckInternetConnection(); }).ConfigureAwait(true);
+                await Task.Run(() => CheckInternetConnection()).ConfigureAwait(true);
                 Sleep(2500);
                 await SendSession();
             }
@@ -252,7 +252,7 @@ namespace ZENREVEX.Application.Views.Registration
                 if (checkWarranty == null)
                 {
                     var utilityUrl = CommConfig.ServerAddress;
-                    await Task.Run(() => { CheckInternetConnection(utilityUrl); }).ConfigureAwait(true);
+                    await Task.Run(() => CheckInternetConnection(utilityUrl)).ConfigureAwait(true);
                     Sleep(2500);
                     if (!HasConnection)
                     {
