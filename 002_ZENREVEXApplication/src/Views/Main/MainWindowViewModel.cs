@@ -432,11 +432,7 @@ namespace ZENREVEX.Application.Views.Main
                         if (MainWindow.OutputDirectory?.Length > 0)
                         {
                             string path = MainWindow.OutputDirectory;
-                            string directory =
-                                Path.GetFileNameWithoutExtension(path).Length != 0
-                                    ? path.Replace(Path.GetFileNameWithoutExtension(path), string.Empty).Replace(".mxd",
-                                        string.Empty)
-                                    : path.Replace(".mxd", string.Empty);
+                            string directory = Path.GetDirectoryName(path) ?? path;
 
                             ndr = new DirectoryInfo(directory);
                             _ndr = ndr;
@@ -689,10 +685,7 @@ namespace ZENREVEX.Application.Views.Main
                     {
                         var path = MainWindow.OutputDirectory;
 
-                        var directory = Path.GetFileNameWithoutExtension(path).Length != 0
-                            ? path.Replace(Path.GetFileNameWithoutExtension(path), string.Empty)
-                                .Replace(".mxd", string.Empty)
-                            : path.Replace(".mxd", string.Empty);
+                        var directory = Path.GetDirectoryName(path) ?? path;
                         _ndr = new DirectoryInfo(directory);
                     }
                     else
