@@ -713,6 +713,7 @@ namespace ZENREVEX.Application.Views.Main
                             case MessageBoxResult.Yes:
                                 e.Cancel = true;
                                 _logger.Log("Opted to send...");
+                                Di.Get<SaveAndSendViewModel>().SendCommand.Execute(null);
                                 break;
                             case MessageBoxResult.No:
                                 TempAviFileCleanup();
