@@ -740,7 +740,7 @@ namespace ZENREVEX.Application.Views.Main
         {
             bool retVal = false;
 
-            SerialPort _serial_port = new SerialPort(_port, 19200, Parity.None, 8, StopBits.One);
+            SerialPort _serial_port = new SerialPort(_port, 19200, Parity.None, 8, StopBits.One) { ReadTimeout = 1000 };
 
             if (!_serial_port.IsOpen)
                 _serial_port.Open();
