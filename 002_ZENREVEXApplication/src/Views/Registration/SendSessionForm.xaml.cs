@@ -247,7 +247,7 @@ namespace ZENREVEX.Application.Views.Registration
                     }
                 }
             }
-            catch (Exception exception)
+            catch (Exception exception) when (!(exception is SessionTransmissionException))
             {
                 if (checkWarranty == null)
                 {
