@@ -311,10 +311,13 @@ namespace ZENREVEX.Application.Views.Registration
                     var regex = new System.Text.RegularExpressions.Regex(PATTERN);
                     var match = regex.Match(Path.GetFileName(_mainWindowViewModel.FileName));
                     var match1 = regex.Match(file.FileName);
-                    file.FileName = Path.GetFileName(_mainWindowViewModel.FileName?.Replace(match.Value, match1.Value));
+                    if (match.Success)
+                        file.FileName = Path.GetFileName(_mainWindowViewModel.FileName?.Replace(match.Value, match1.Value));
                 }
 
                 string output = _mainWindowViewModel.MainWindow.OutputDirectory;
+                if (output?.EndsWith(".mxd", StringComparison.OrdinalIgnoreCase) == true)
+                    output = Path.GetDirectoryName(output);
 
                 string serverFile;
                 if (output?.Length > 0)
