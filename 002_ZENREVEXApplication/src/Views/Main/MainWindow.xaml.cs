@@ -4,6 +4,7 @@ using System.Security.Principal;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
+using System.Windows.Media;
 using System.Windows.Threading;
 using BrisaVo.App.Extensions;
 using BrisaVo.SDK.Api;
@@ -71,12 +72,15 @@ namespace ZENREVEX.Application.Views.Main
         {
             const int WM_WINDOWPOSCHANGING = 0x0046;
             const int WM_SIZING = 0x0214;
+            const int WM_EXITSIZEMOVE = 0x0232;
 
             if (msg == WM_WINDOWPOSCHANGING)
             {
                 WINDOWPOS position = (WINDOWPOS)Marshal.PtrToStructure(lParam, typeof(WINDOWPOS));
+                var toDevice = PresentationSource.FromVisual(_window)?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
+                int width = (int)Math.Round(_window.Width * toDevice.M11), height = (int)Math.Round(_window.Height * toDevice.M22);
 
-                if (position.cx - _window.Width == 0 && position.cy - _window.Height == 0)
+                if (position.cx - width == 0 && position.cy - height == 0)
                 {
                     return IntPtr.Zero;
                 }
@@ -96,7 +100,7 @@ namespace ZENREVEX.Application.Views.Main
                         break;
                     case 4:
                         position.cx = (int)(position.cy * _aspectRatio);
-                        position.x = (int)_window.Left - (position.cx - (int)_window.Width);
+                        position.x = (int)Math.Round(_window.Left * toDevice.M11) - (position.cx - width);
                         break;
                 }
 
@@ -105,6 +109,10 @@ namespace ZENREVEX.Application.Views.Main
             else if (msg == WM_SIZING)
             {
                 sizingEdge = wParam.ToInt32();
+            }
+            else if (msg == WM_EXITSIZEMOVE)
+            {
+                sizingEdge = 0;
             }
 
             return IntPtr.Zero;
