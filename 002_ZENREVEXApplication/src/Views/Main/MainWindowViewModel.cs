@@ -368,7 +368,7 @@ namespace ZENREVEX.Application.Views.Main
                     .Aggregate(string.Empty,
                         (current, dev) => current + dev.Port + "|");
 
-                _deviceParameters.Port = ports.Substring(0, ports.Length - 1);
+                _deviceParameters.Port = ports.Length > 0 ? ports.Substring(0, ports.Length - 1) : loadedPort;
             }
             catch (Exception e)
             {
