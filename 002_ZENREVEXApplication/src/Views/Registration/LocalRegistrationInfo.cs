@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using BrisaVo.App.Logs;
 using Newtonsoft.Json;
+using ZENREVEX.Application.Controls.MessageDialog;
 
 namespace ZENREVEX.Application.Views.Registration
 {
@@ -30,6 +31,8 @@ namespace ZENREVEX.Application.Views.Registration
             catch (Exception exception)
             {
                 _logger.Error(exception, "Saving client info into file");
+                Di.Get<IMessageDialog>().Warning("Saving Issue",
+                    "\nYour registration information could not be saved locally.\n", false);
             }
         }
     }

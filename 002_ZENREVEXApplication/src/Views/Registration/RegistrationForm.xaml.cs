@@ -141,6 +141,7 @@ namespace ZENREVEX.Application.Views.Registration
             catch (Exception error)
             {
                 _logger.Debug($"{error.Message}");
+                _messageDialog.Error(error, $"An error occurred: \n{error.InnerException}\n{error.Message}");
                 CloseDialog();
             }
         }
