@@ -24,7 +24,7 @@ public readonly struct AvailRes(string mode, int width, int height, double fps)
 
     public bool IsNone(AvailRes res)
     {
-        return res.Mode == "";
+        return string.IsNullOrEmpty(res.Mode);
     }
 }
 
