@@ -140,6 +140,10 @@ public class VideoViewViewModel:BaseViewModel
             _isEnabled = value.Name != "-No Camera-";
             _isVisible = value.Name != "-No Camera-";
 
+            AvailResList.Clear();
+            AvailResList.AddRange(value.AvailRes);
+            SetProperty(ref _selectedCameraRes, value.AvailRes[0], nameof(SelectedCameraRes));
+
             StopCamera();
             StartCamera(value.Name);
             StartPreview();
@@ -235,6 +239,7 @@ public class VideoViewViewModel:BaseViewModel
             return;
         }
 
+        _mainWindowViewModel._cam = null;
         foreach (var cam in _mainWindowViewModel._tm.Cameras)
         {
             if (cam.ToString() != selectedCamera) continue;
@@ -349,7 +354,7 @@ public class VideoViewViewModel:BaseViewModel
                 _messageDialog.Warning("Camera Issue",
                     $"\nUnable to turn on selected camera.\nPlease check if it is not being used by another application.\nTurning video off.\n",
                     skipLogging: false);
-                SelectedCamera.Name = "-No Camera-";
+                SelectedCamera = CameraList[0];
             }
             _logger.Error(e);
             return;
@@ -397,7 +402,8 @@ public class VideoViewViewModel:BaseViewModel
     {
         _latestFrame = args.Image;
 
-        var bmp = new Bitmap(_latestFrame.Clone() as Image ?? throw new InvalidOperationException());
+        using var clone = _latestFrame.Clone() as Image ?? throw new InvalidOperationException();
+        using var bmp   = new Bitmap(clone);
 
         WebCamImgSource = VideoManager.VideoFrame(bmp);
 
