@@ -121,10 +121,15 @@ public class SaveAndSendViewModel: BaseViewModel
             {
                 _mainWindowViewModel.IsUiBusy = false;
                 _isUiBusy = !_mainWindowViewModel.IsUiBusy;
-                _isSaved = true;
-                _isSaveButtonEnabled = false;
-                _isSendButtonEnabled = true;
+                _isSaved = _mainWindowViewModel.IsSaved;
+                _isSaveButtonEnabled = !_isSaved;
+                _isSendButtonEnabled = _isSaved;
                 UpdateAll();
+            }
+
+            if (!_isSaved)
+            {
+                _messageDialog.Warning("Saving Issue", "\nThe session could not be saved.\nPlease check the output folder and try again.\n", skipLogging: false);
             }
         });
     }
@@ -142,7 +147,7 @@ public class SaveAndSendViewModel: BaseViewModel
             {
                 // If the input file includes a directory path, extract it
                 var directoryPath = _mainWindowViewModel.MainWindow.OutputDirectory;
-                var newPath = Path.GetFileNameWithoutExtension(directoryPath).Length != 0 ? directoryPath.Replace(Path.GetFileNameWithoutExtension(directoryPath), string.Empty).Replace(".mxd", string.Empty) : directoryPath.Replace(".mxd", string.Empty);
+                var newPath = Path.GetDirectoryName(directoryPath);
 
                 ndr = new DirectoryInfo(newPath);
                 _mainWindowViewModel._ndr = ndr;
@@ -233,7 +238,7 @@ public class SaveAndSendViewModel: BaseViewModel
                 {
                     // If the input file includes a directory path, extract it
                     var directoryPath = _mainWindowViewModel.MainWindow.OutputDirectory;
-                    var newPath = Path.GetFileNameWithoutExtension(directoryPath).Length != 0 ? directoryPath.Replace(Path.GetFileNameWithoutExtension(directoryPath), string.Empty).Replace(".mxd", string.Empty) : directoryPath.Replace(".mxd", string.Empty);
+                    var newPath = Path.GetDirectoryName(directoryPath);
 
                     ndr = new DirectoryInfo(newPath);
                     _mainWindowViewModel._ndr = ndr;
@@ -276,6 +281,7 @@ public class SaveAndSendViewModel: BaseViewModel
         if (string.IsNullOrEmpty(deviceSerialNumber))
         {
             _messageDialog.Warning("No Devices Attached", $"\nThere are no devices attached to the system.\n", skipLogging: false);
+            return false;
         }
 
         if (deviceSerialNumber?.IndexOf("-") > 0)
