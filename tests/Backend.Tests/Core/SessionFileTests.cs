@@ -60,6 +60,19 @@ namespace Backend.Tests.Core
         }
 
         [Fact]
+        public void FormulasOfASessionWithoutMasks()
+        {
+            var device = CoreApp.Device();
+            var session = Di.Get<SessionFactory>().Create(device, device.GetDeviceInfo(), "no masks");
+            session.Masks.Masks.Clear();
+            session.FormulaPack.ReCalc();
+
+            session.AcceptFrames(CoreApp.Frames(0, 0.25));
+
+            Assert.Equal(0.25, session.FormulaPack.Get(1).SessionTime, 3);
+        }
+
+        [Fact]
         public void SavesAnMxsAndLoadsItBack()
         {
             var session = CoreApp.Session(0, 0.5, 1);

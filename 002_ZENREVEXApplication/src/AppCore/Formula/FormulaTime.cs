@@ -32,13 +32,14 @@ namespace ZENREVEX.Application.AppCore.Formula
 
         public CogFormula(System.Collections.Generic.IList<BrisaVo.App.Masks.DrawnMask> masks)
         {
-            // Only the first mask is used.
-            _mask = masks[0];
+            // Only the first mask is used; a session without masks has no centre of gravity.
+            _mask = masks.Count > 0 ? masks[0] : null;
             _calculator = new BrisaVo.App.Formulas.CogCalculator();
         }
 
         public void Calc(FormulaCalcTarget target)
         {
+            if (_mask == null) { return; }
             target.FormulaFrame.Cog = _calculator.Calc(target.Frame, _mask, 1);
         }
     }
