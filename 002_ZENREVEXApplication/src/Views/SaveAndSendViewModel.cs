@@ -147,7 +147,7 @@ public class SaveAndSendViewModel: BaseViewModel
             {
                 // If the input file includes a directory path, extract it
                 var directoryPath = _mainWindowViewModel.MainWindow.OutputDirectory;
-                var newPath = Path.GetDirectoryName(directoryPath);
+                var newPath = Path.GetDirectoryName(directoryPath) ?? directoryPath;
 
                 ndr = new DirectoryInfo(newPath);
                 _mainWindowViewModel._ndr = ndr;
@@ -238,7 +238,7 @@ public class SaveAndSendViewModel: BaseViewModel
                 {
                     // If the input file includes a directory path, extract it
                     var directoryPath = _mainWindowViewModel.MainWindow.OutputDirectory;
-                    var newPath = Path.GetDirectoryName(directoryPath);
+                    var newPath = Path.GetDirectoryName(directoryPath) ?? directoryPath;
 
                     ndr = new DirectoryInfo(newPath);
                     _mainWindowViewModel._ndr = ndr;
