@@ -1,9 +1,9 @@
 /*
  * Console tool that preinstalls every .inf file found in a fixed Driver folder under the
- * machine-wide application data folder. For each file it runs the Setup API section installer,
- * registers the file with SetupCopyOEMInf and prints the result, then stages the package through
- * DIFxAPI and prints a message if that fails. If the folder is missing, Directory.GetFiles throws
- * out of Main.
+ * machine-wide application data folder. For each file it runs the Setup API section installer on
+ * its DefaultInstall section, registers the file with SetupCopyOEMInf and prints the result, then
+ * stages the package through DIFxAPI and prints a message if that fails. If the folder is missing,
+ * Directory.GetFiles throws out of Main.
  */
 using System;
 using System.Runtime.InteropServices;
@@ -24,7 +24,11 @@ namespace driverinstall
         [DllImport("DIFXApi.dll", CharSet = CharSet.Unicode, ExactSpelling = false, CallingConvention = CallingConvention.Winapi)]
         public static extern int DriverPackagePreinstall(string DriverPackageInfPath, int Flags);
 
-        [DllImport("setupapi.dll",
+        /// <summary>
+        /// Unicode binds the W export, which reads the UTF-16 command line "section reboot-mode inf-path";
+        /// reboot mode 132 takes files from the .inf's folder and asks before a needed reboot.
+        /// </summary>
+        [DllImport("setupapi.dll", CharSet = CharSet.Unicode,
         CallingConvention = CallingConvention.StdCall)]
         public static extern void InstallHinfSection(
                                 [In] IntPtr hwnd,
@@ -49,7 +53,7 @@ namespace driverinstall
             {
                 foreach (var inf in infFiles)
                 {
-                    InstallHinfSection(System.IntPtr.Zero, System.IntPtr.Zero, inf, 0);
+                    InstallHinfSection(System.IntPtr.Zero, System.IntPtr.Zero, "DefaultInstall 132 " + inf, 0);
                     Installresult = SetupCopyOEMInf(inf, null, 0, 0, null, 0, 0, null);
                     // Prints True or False for the SetupCopyOEMInf call on this file.
                     Console.WriteLine(Installresult.ToString());
