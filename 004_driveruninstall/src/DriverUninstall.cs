@@ -4,8 +4,8 @@
  * stage, then append a timestamped line naming the stage, or the exception message if anything
  * threw. Exceptions are caught and logged, so no stage fails the installer. OnCommitting cleans
  * the InstallState file and any .json files from the parent of targetdir. Uninstall force-removes
- * every .inf package in the Driver folder beside that parent and logs each result, then logs every
- * context parameter.
+ * the package of every .inf in the Driver folder beside that parent, by the name it was published
+ * under in the driver store, and logs each result, then logs every context parameter.
  */
 using System;
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.ComponentModel;
 using System.IO;
+using System.Text;
 
 namespace driveruninstall
 {
@@ -127,13 +128,15 @@ namespace driveruninstall
                 foreach (string filePath in list)
                 {
                     FileInfo file = new FileInfo(filePath);
+                    StringBuilder published = new StringBuilder(260);
 
                     using (StreamWriter sw = new StreamWriter(Path.Combine(path, "UninstallLog.txt"), true))
                     {
-                        // file.Name is already the bare name, so the call gets a name such as
-                        // x.inf with the force-delete flag. The bool result is logged as Success
-                        // or Failure, and a failure does not stop the loop.
-                        sw.WriteLine(String.Format("{0:MM/dd/yyyy hh:mm:ss tt}", DateTime.Now) + " DriverUninstall :: Uninstall :: " + file.Name.Replace(installPath, string.Empty) + " :: " + ((SetupUninstallOEMInf(file.Name.Replace(installPath, string.Empty), SetupUoInfFlags.SUOI_FORCEDELETE, IntPtr.Zero)) ? "Success" : "Failure"));
+                        // SetupCopyOEMInf with SP_COPY_REPLACEONLY copies nothing: it gives the path
+                        // the package was published under (oem<N>.inf), and SetupUninstallOEMInf
+                        // takes that file name with the force-delete flag. A package not in the store
+                        // or not removed is logged as Failure, and a failure does not stop the loop.
+                        sw.WriteLine(String.Format("{0:MM/dd/yyyy hh:mm:ss tt}", DateTime.Now) + " DriverUninstall :: Uninstall :: " + file.Name.Replace(installPath, string.Empty) + " :: " + ((SetupCopyOEMInf(filePath, null, 0, SP_COPY_REPLACEONLY, published, published.Capacity, IntPtr.Zero, IntPtr.Zero) && SetupUninstallOEMInf(Path.GetFileName(published.ToString()), SetupUoInfFlags.SUOI_FORCEDELETE, IntPtr.Zero)) ? "Success" : "Failure"));
                         sw.Flush();
                         sw.Close();
                     }
@@ -177,6 +180,11 @@ namespace driveruninstall
             static extern bool SetupUninstallOEMInf(String InfFileName,
             SetupUoInfFlags Flags,
             IntPtr Reserved);
+
+        private const int SP_COPY_REPLACEONLY = 0x2;
+
+        [DllImport("Setupapi.dll")]
+        private static extern bool SetupCopyOEMInf(String SourceInfFileName, String OEMSourceMediaLocation, int OEMSourceMediaType, int CopyStyle, StringBuilder DestinationInfFileName, int DestinationInfFileNameSize, IntPtr RequiredSize, IntPtr DestinationInfFileNameComponent);
 
         /// <summary>
         /// OnCommitting runs before Commit, so the cleanup below happens before the Committing

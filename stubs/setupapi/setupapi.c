@@ -1,10 +1,13 @@
 /*
  * Stand-in for Windows' setupapi.dll and DIFxAPI.dll, for running driverinstall and driveruninstall
  * under Mono. The driver store is the folder named by the DRIVER_STORE environment variable:
- * SetupCopyOEMInf and DriverPackagePreinstall copy an existing .inf into it under its own name,
- * SetupUninstallOEMInf removes it by name, InstallHinfSection does nothing. Failures give the
- * Windows codes (as errno, which Mono reads for SetLastError).
+ * SetupCopyOEMInf and DriverPackagePreinstall publish an existing .inf in it as oem<N>.inf (a package
+ * already there, an .inf of the same content, keeps its name), SetupUninstallOEMInf removes it by
+ * that published name, InstallHinfSection does nothing. Entry points carry Windows' A/W names, and
+ * only those the programs call. Failures give the Windows codes (as errno, which Mono reads for
+ * SetLastError).
  */
+#include <dirent.h>
 #include <errno.h>
 #include <iconv.h>
 #include <limits.h>
@@ -12,9 +15,11 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 #define ERROR_FILE_NOT_FOUND 2
 #define ERROR_PATH_NOT_FOUND 3
+#define SP_COPY_REPLACEONLY 0x2
 
 /* UTF-16 (LPWStr, CharSet.Unicode) to UTF-8 */
 static void from_utf16(const uint16_t *text, char *out, size_t size)
@@ -47,15 +52,61 @@ static int store_path(char *path, char *entry)
     return 1;
 }
 
-static int add_to_store(char *path)
+/* 1 when the two files hold the same bytes */
+static int same(const char *path, const char *other)
 {
-    char entry[PATH_MAX];
+    FILE *a = fopen(path, "rb"), *b = fopen(other, "rb");
+    int c = 0, d = 1;
+    if (a && b)
+        while ((c = getc(a)) == (d = getc(b)) && c != EOF)
+            ;
+    if (a)
+        fclose(a);
+    if (b)
+        fclose(b);
+    return c == d;
+}
+
+/* Sets entry to the store's oem<N>.inf holding the same .inf as path and returns 1; else sets it to
+   the first unused oem<N>.inf and returns 0. */
+static int published(const char *path, char *entry)
+{
+    const char *store = getenv("DRIVER_STORE");
+    DIR *dir = opendir(store);
+    struct dirent *item;
+    int n, end;
+    while (dir && (item = readdir(dir)))
+        if (end = 0, sscanf(item->d_name, "oem%d.inf%n", &n, &end) == 1 && end && !item->d_name[end])
+        {
+            snprintf(entry, PATH_MAX, "%s/%s", store, item->d_name);
+            if (same(path, entry))
+            {
+                closedir(dir);
+                return 1;
+            }
+        }
+    if (dir)
+        closedir(dir);
+    for (n = 0; snprintf(entry, PATH_MAX, "%s/oem%d.inf", store, n), access(entry, F_OK) == 0; n++)
+        ;
+    return 0;
+}
+
+/* Publishes the .inf at path in the store (unless copy_style is SP_COPY_REPLACEONLY) and sets entry
+   to its store path. */
+static int add_to_store(char *path, int copy_style, char *entry)
+{
     FILE *in, *out;
-    int c;
+    int c, found;
     if (!store_path(path, entry))
         return ERROR_PATH_NOT_FOUND;
     if (!(in = fopen(path, "rb")))
         return ERROR_FILE_NOT_FOUND;
+    if ((found = published(path, entry)) || (copy_style & SP_COPY_REPLACEONLY))
+    {
+        fclose(in);
+        return found ? 0 : ERROR_FILE_NOT_FOUND;
+    }
     if (!(out = fopen(entry, "wb")))
     {
         fclose(in);
@@ -68,27 +119,26 @@ static int add_to_store(char *path)
     return 0;
 }
 
-int SetupCopyOEMInf(const char *source, const char *media_location, int media_type, int copy_style,
-                    char *destination, int destination_size, int required_size, char *component)
+/* The destination gets the published path (Windows gives its full path in the INF folder). */
+int SetupCopyOEMInfA(const char *source, const char *media_location, int media_type, int copy_style,
+                     char *destination, int destination_size, void *required_size, void *component)
 {
-    char path[PATH_MAX];
+    char path[PATH_MAX], entry[PATH_MAX];
     int error;
     snprintf(path, sizeof path, "%s", source);
-    if ((error = add_to_store(path)))
+    if ((error = add_to_store(path, copy_style, entry)))
         errno = error;
+    else if (destination)
+        snprintf(destination, destination_size, "%s", entry);
     return !error;
 }
 
-int SetupUninstallOEMInf(const char *inf_name, unsigned flags, void *reserved)
+/* Takes the published name, oem<N>.inf */
+int SetupUninstallOEMInfA(const char *inf_name, unsigned flags, void *reserved)
 {
     char name[PATH_MAX], entry[PATH_MAX];
-    /* DriverUninstall passes ANSI, driveruninstall's Program UTF-16 to this same entry: a UTF-16
-       name's first character is followed by a zero byte. */
-    if (inf_name[0] && !inf_name[1])
-        from_utf16((const uint16_t *)inf_name, name, sizeof name);
-    else
-        snprintf(name, sizeof name, "%s", inf_name);
-    if (!store_path(name, entry) || remove(entry) != 0)
+    snprintf(name, sizeof name, "%s", inf_name);
+    if (!store_path(name, entry) || unlink(entry) != 0)
     {
         errno = ERROR_FILE_NOT_FOUND;
         return 0;
@@ -96,13 +146,20 @@ int SetupUninstallOEMInf(const char *inf_name, unsigned flags, void *reserved)
     return 1;
 }
 
-void InstallHinfSection(void *window, void *module, const uint16_t *command_line, int show)
+int SetupUninstallOEMInfW(const uint16_t *inf_name, unsigned flags, void *reserved)
+{
+    char name[PATH_MAX];
+    from_utf16(inf_name, name, sizeof name);
+    return SetupUninstallOEMInfA(name, flags, reserved);
+}
+
+void InstallHinfSectionW(void *window, void *module, const uint16_t *command_line, int show)
 {
 }
 
-unsigned DriverPackagePreinstall(const uint16_t *inf_path, unsigned flags)
+unsigned DriverPackagePreinstallW(const uint16_t *inf_path, unsigned flags)
 {
-    char path[PATH_MAX];
+    char path[PATH_MAX], entry[PATH_MAX];
     from_utf16(inf_path, path, sizeof path);
-    return add_to_store(path);
+    return add_to_store(path, 0, entry);
 }
