@@ -112,20 +112,20 @@ namespace driveruninstall
             {
                 base.Uninstall(savedState);
 
-                String installPath = ((String)(this.Context.Parameters["targetdir"]));
+                String installPath = this.Context.Parameters["targetdir"];
                 // Cutting at the last backslash removes a trailing separator, so a targetdir of
                 // C:\App\ becomes C:\App\Driver. A targetdir of C:\App, with no trailing
                 // separator, would become C:\Driver.
                 installPath = installPath.Substring(0, installPath.LastIndexOf('\\')) + @"\Driver";
 
                 //lets look for the files in the folder
-                String[] list = Directory.GetFiles(installPath, "*.inf");
+                String[] infFiles = Directory.GetFiles(installPath, "*.inf");
                 // If there are no .inf files, the method returns here, and the parameter dump
                 // below is skipped as well.
-                if (list.Length == 0)
+                if (infFiles.Length == 0)
                     return;
 
-                foreach (string filePath in list)
+                foreach (string filePath in infFiles)
                 {
                     FileInfo file = new FileInfo(filePath);
                     StringBuilder published = new StringBuilder(260);
@@ -181,7 +181,7 @@ namespace driveruninstall
             SetupUoInfFlags Flags,
             IntPtr Reserved);
 
-        private const int SP_COPY_REPLACEONLY = 0x2;
+        internal const int SP_COPY_REPLACEONLY = 0x2;
 
         [DllImport("Setupapi.dll")]
         private static extern bool SetupCopyOEMInf(String SourceInfFileName, String OEMSourceMediaLocation, int OEMSourceMediaType, int CopyStyle, StringBuilder DestinationInfFileName, int DestinationInfFileNameSize, IntPtr RequiredSize, IntPtr DestinationInfFileNameComponent);
@@ -199,7 +199,7 @@ namespace driveruninstall
             try
             {
                 //lets delete InstallState file as it that was hosted in installation folder, and not in ProgramData folder
-                String installPath = ((String)(this.Context.Parameters["targetdir"]));
+                String installPath = this.Context.Parameters["targetdir"];
                 // The same trim is used as in Uninstall, but with no Driver suffix, so C:\App\
                 // becomes C:\App.
                 installPath = installPath.Substring(0, installPath.LastIndexOf('\\'));

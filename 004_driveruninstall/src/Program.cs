@@ -17,11 +17,11 @@ namespace driveruninstall
                    CallingConvention = CallingConvention.StdCall)]
         public static extern bool SetupUninstallOEMInf(
                 [In][MarshalAs(UnmanagedType.LPWStr)]
-                    String CmdLineBuffer,
+                    String InfFileName,
                  [In]
-                     IntPtr hwnd,
+                     IntPtr Flags,
                 [In]
-                     IntPtr ModuleHandle);
+                     IntPtr Reserved);
 
         [DllImport("Setupapi.dll")]
         public static extern bool SetupCopyOEMInf(String SourceInfFileName, String OEMSourceMediaLocation, int OEMSourceMediaType, int CopyStyle, StringBuilder DestinationInfFileName, int DestinationInfFileNameSize, IntPtr RequiredSize, IntPtr DestinationInfFileNameComponent);
@@ -32,11 +32,11 @@ namespace driveruninstall
             //main for dirver uinstalllation pupose            
             path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             path += "\\ZenroDor\\ZenroDor Utility\\Driver\\";           
-            // SP_COPY_REPLACEONLY (0x2) copies nothing: it gives the published path, whose file name
+            // SP_COPY_REPLACEONLY copies nothing: it gives the published path, whose file name
             // SetupUninstallOEMInf takes. The return value is discarded, so the process exits the
             // same way whether removal succeeds or fails.
             StringBuilder published = new StringBuilder(260);
-            if (SetupCopyOEMInf(path+ "\\BrisaVo_cdc.inf", null, 0, 0x2, published, published.Capacity, IntPtr.Zero, IntPtr.Zero))
+            if (SetupCopyOEMInf(path+ "\\BrisaVo_cdc.inf", null, 0, DriverUninstall.SP_COPY_REPLACEONLY, published, published.Capacity, IntPtr.Zero, IntPtr.Zero))
                 SetupUninstallOEMInf(Path.GetFileName(published.ToString()), IntPtr.Zero, IntPtr.Zero);
         }
     }
