@@ -47,13 +47,11 @@ namespace driverinstall
             // logged.
             base.Install(stateSaver);
 
-            var KeySetSize = Context.Parameters.Count;
-
             string[] CustomActionParameters = new string[0];
             // Context.Parameters is a StringDictionary that stores keys in lower case, so the
             // logged names appear lower-cased and the upper-case lookups below still match;
             // resizing the empty array to the key count gives CopyTo room for every key.
-            Array.Resize(ref CustomActionParameters, KeySetSize);
+            Array.Resize(ref CustomActionParameters, Context.Parameters.Count);
             Context.Parameters.Keys.CopyTo(CustomActionParameters, 0);
 
             // A missing COMMONAPPDATAFOLDER parameter yields null here and DirectoryInfo throws;
@@ -95,14 +93,14 @@ namespace driverinstall
             {
                 base.Commit(savedState);
 
-                string InstallLogFile = Context.Parameters["targetdir"];
+                string installPath = Context.Parameters["targetdir"];
                 // Cuts targetdir at its last backslash: "C:\App\" becomes "C:\App" and
                 // "C:\App\Sub" also becomes "C:\App"; a value with no backslash makes Substring
                 // throw, and the catch below logs it.
-                InstallLogFile = InstallLogFile.Substring(0, InstallLogFile.LastIndexOf('\\'));
+                installPath = installPath.Substring(0, installPath.LastIndexOf('\\'));
                 // GetFiles throws DirectoryNotFoundException when the Driver folder is absent; an
                 // empty folder just skips the loop.
-                string[] infFiles = Directory.GetFiles(InstallLogFile + "\\Driver", "*.inf");
+                string[] infFiles = Directory.GetFiles(installPath + "\\Driver", "*.inf");
                 if (infFiles.Length > 0)
                 {
                     foreach (var inf in infFiles)
@@ -181,13 +179,13 @@ namespace driverinstall
             }
             try
             {
-                string InstallLogFile = Context.Parameters["targetdir"];
-                InstallLogFile = InstallLogFile.Substring(0, InstallLogFile.LastIndexOf('\\'));
+                string installPath = Context.Parameters["targetdir"];
+                installPath = installPath.Substring(0, installPath.LastIndexOf('\\'));
                 // The saved-state file is sought in the same parent folder that Commit uses, and
                 // it is deleted before base.OnCommitting raises the Committing event.
-                if (File.Exists(Path.Combine(InstallLogFile, "driverinstall.InstallState")))
+                if (File.Exists(Path.Combine(installPath, "driverinstall.InstallState")))
                 {
-                    File.Delete(Path.Combine(InstallLogFile, "driverinstall.InstallState"));
+                    File.Delete(Path.Combine(installPath, "driverinstall.InstallState"));
                 }
                 base.OnCommitting(savedState);
 

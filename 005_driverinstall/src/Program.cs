@@ -48,15 +48,13 @@ namespace driverinstall
             path += @"\ZenroDor\ZenroDor Utility\Driver\";
 
             string[] infFiles = Directory.GetFiles(path, "*.inf");
-            bool Installresult = false;
             if (infFiles.Length > 0)
             {
                 foreach (var inf in infFiles)
                 {
                     InstallHinfSection(System.IntPtr.Zero, System.IntPtr.Zero, "DefaultInstall 132 " + inf, 0);
-                    Installresult = SetupCopyOEMInf(inf, null, 0, 0, null, 0, 0, null);
                     // Prints True or False for the SetupCopyOEMInf call on this file.
-                    Console.WriteLine(Installresult.ToString());
+                    Console.WriteLine(SetupCopyOEMInf(inf, null, 0, 0, null, 0, 0, null).ToString());
                     if (DriverPackagePreinstall(inf, 0) != 0)
                     {
                         Console.WriteLine("Driver installation failed.");
