@@ -1,5 +1,3 @@
-using ZENREVEX.Server;
-
 namespace ZENREVEX.Server.Entities.Fixes
 {
     public class GetRequestStatusArgs
