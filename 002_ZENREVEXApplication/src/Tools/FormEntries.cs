@@ -41,7 +41,7 @@ namespace ZENREVEX.Application.Tools
         {
             get
             {
-                if (!_required.TryGetValue(columnName, out var field))
+                if (!_required.TryGetValue(columnName, out var label))
                 {
                     return null;
                 }
@@ -49,13 +49,13 @@ namespace ZENREVEX.Application.Tools
                 var value = Get(columnName);
                 if (string.IsNullOrEmpty(value))
                 {
-                    return "\"" + field + "\" is a required field.";
+                    return "\"" + label + "\" is a required field.";
                 }
 
                 if (columnName == nameof(Email) && !FormValidationUtils.IsEmailValid(value)
                     || columnName == nameof(Phone) && !FormValidationUtils.IsPhoneValid(value))
                 {
-                    return "\"" + field + "\" is invalid.";
+                    return "\"" + label + "\" is invalid.";
                 }
 
                 return null;

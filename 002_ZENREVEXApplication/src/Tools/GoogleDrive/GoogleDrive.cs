@@ -36,7 +36,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
         #region Public Methods
         public static FileContent Download(string serialNumber)
         {
-            return SearchFiles(serialNumber);
+            return DownloadFile(serialNumber);
         }
 
         public static string Search(string serialNumber)
@@ -77,7 +77,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                 return null;
         }
 
-        static FileContent SearchFiles(string searchSerialNumber)
+        static FileContent DownloadFile(string searchSerialNumber)
         {
             if (Perform(searchSerialNumber, "Download"))
                 return data;
@@ -128,17 +128,17 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                                     //Download file
                                     if (type == "Download" || type == "Search")
                                     {
-                                        var searchSerialNumber1 = "";
-                                        var searchSerialNumber2 = "";
+                                        var firstSerialNumber = "";
+                                        var secondSerialNumber = "";
                                         //If searching for combined serial numbers
                                         if (searchSerialNumber.Contains("-"))
                                         {
-                                            searchSerialNumber1 = searchSerialNumber.Split('-')[0];
-                                            searchSerialNumber2 = searchSerialNumber.Split('-')[1];
+                                            firstSerialNumber = searchSerialNumber.Split('-')[0];
+                                            secondSerialNumber = searchSerialNumber.Split('-')[1];
                                         }
 
 
-                                        foreach (var MXDFiles in device.Select(item2 => ListEntities(_service, item2.Id).Where(x => x.Name.Contains(searchSerialNumber1.Length > 0 ? searchSerialNumber1 + "_" : searchSerialNumber + "_") || x.Name.Contains(searchSerialNumber2.Length > 0 ? searchSerialNumber2 + "_" : searchSerialNumber + "_")).ToList()))
+                                        foreach (var MXDFiles in device.Select(item2 => ListEntities(_service, item2.Id).Where(x => x.Name.Contains(firstSerialNumber.Length > 0 ? firstSerialNumber + "_" : searchSerialNumber + "_") || x.Name.Contains(secondSerialNumber.Length > 0 ? secondSerialNumber + "_" : searchSerialNumber + "_")).ToList()))
                                         {
 
                                             //Get file with matching serial number and modified date
@@ -233,7 +233,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             return false;
         }
 
-        public static void CreateTicket(DeviceEntity searchSerialNumber,string issueType="",string attachment = "")
+        public static void CreateTicket(DeviceEntity device,string issueType="",string attachment = "")
         {
             SmtpClient mailClient = new SmtpClient("secure.emailsrvr.com", 587)
             {
@@ -241,10 +241,10 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                 EnableSsl = true
             };
 
-            string subjectLine = searchSerialNumber.Serial + " - "+ (issueType==""? "Registration issue" : issueType);
-            string bodyText =  issueType == ""? " There was a problem registering serial number " + searchSerialNumber.Serial + ".\n":issueType+ " | "+searchSerialNumber.Serial + ".\n";
-            bodyText += searchSerialNumber.ProductId != "" ? "Device:  [" + searchSerialNumber.ProductId + "] " + DeviceMap.Parse(searchSerialNumber.ProductId).Name + "\n" : "";
-            bodyText += searchSerialNumber.Port != "" ? "Port: " + searchSerialNumber.Port + "\n\n" : "\n\n";
+            string subjectLine = device.Serial + " - "+ (issueType==""? "Registration issue" : issueType);
+            string bodyText =  issueType == ""? " There was a problem registering serial number " + device.Serial + ".\n":issueType+ " | "+device.Serial + ".\n";
+            bodyText += device.ProductId != "" ? "Device:  [" + device.ProductId + "] " + DeviceMap.Parse(device.ProductId).Name + "\n" : "";
+            bodyText += device.Port != "" ? "Port: " + device.Port + "\n\n" : "\n\n";
             bodyText += "Device Utility v." + MexConfig.App.BuildVersion;
 
             FormEntries contact = GetContactInfo();
@@ -269,9 +269,9 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
 
         static FormEntries GetContactInfo()
         {
-            string tempFile = Path.Combine(ExtensionMethods.AssemblyDirectory, "Contact.json");
-            FileInfo fileInfo = new FileInfo(tempFile);
-            FormEntries visitMemory = new FormEntries
+            string contactFile = Path.Combine(ExtensionMethods.AssemblyDirectory, "Contact.json");
+            FileInfo fileInfo = new FileInfo(contactFile);
+            FormEntries contact = new FormEntries
             {
                 Company = string.Empty,
                 Address1 = string.Empty,
@@ -292,9 +292,9 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
             if (fileInfo.Exists)
             {
                 if (fileInfo.LastWriteTime > DateTime.Now.AddMinutes(-5))
-                    visitMemory = JsonConvert.DeserializeObject<FormEntries>(System.IO.File.ReadAllText(tempFile));
+                    contact = JsonConvert.DeserializeObject<FormEntries>(System.IO.File.ReadAllText(contactFile));
             }
-            return visitMemory;
+            return contact;
         }
 
         static bool ActivityLog(string searchType, DriveService _service, string searchSerialNumber, List<Google.Apis.Drive.v3.Data.File> targetFolder)
@@ -307,16 +307,16 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                     txt.Write(DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt") + "\t" + MexConfig.App.BuildVersion + "\t" + searchType + " successful\t" + searchSerialNumber + "\t" + data.FileName);
                     txt.Flush();
                     stream.Position = 0;
-                    byte[] checkExtension = stream.ToArray();
+                    byte[] logBytes = stream.ToArray();
 
 
                     string dateString = DateTime.Now.ToString("MMddyyyy");
-                    var childId2 = string.Empty;
+                    var logFolderId = string.Empty;
                     foreach (var folder in targetFolder.Where(folder => folder.Name == logFolderName))
                     {
-                        childId2 = folder.Id;
+                        logFolderId = folder.Id;
                     }
-                    var subFolders = ListEntities(_service, childId2).ToList();
+                    var subFolders = ListEntities(_service, logFolderId).ToList();
                     string newFolderId = string.Empty;
 
                     //Create new folder
@@ -328,7 +328,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                         {
                             Name = dateString,
                             MimeType = "application/vnd.google-apps.folder",
-                            Parents = new string[] { childId2 }
+                            Parents = new string[] { logFolderId }
                         };
 
                         FilesResource.CreateRequest request = _service.Files.Create(folderMetadata);
@@ -344,7 +344,7 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                             newFolderId = folder.Id;
                         }
                     }
-                    using (MemoryStream ms = new MemoryStream(checkExtension))
+                    using (MemoryStream ms = new MemoryStream(logBytes))
                     {
                         string filename = "DeviceUtility_GoogleDriveActivity_" + DateTime.Now.ToString("MMddyyyy_hhmmss_tt") + "_" + searchSerialNumber + "_" + searchType + ".log";
 
@@ -479,9 +479,9 @@ namespace ZENREVEX.Application.Tools.GoogleDrive
                 Files = new List<Google.Apis.Drive.v3.Data.File>()
             };
 
-            foreach (var file1 in pageStreamer.Fetch(listRequest))
+            foreach (var file in pageStreamer.Fetch(listRequest))
             {
-                result.Files.Add(file1);
+                result.Files.Add(file);
             }
             return result.Files;
         }
