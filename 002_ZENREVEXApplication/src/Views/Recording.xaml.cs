@@ -19,12 +19,12 @@ namespace ZENREVEX.Application.Views
 
             if (object.Equals(ImgWebCam.RenderTransform, Transform.Identity))
             {
-                TranslateTransform translateTransform1 = new TranslateTransform() { Y = 34};      // Lower the Video Feed
+                TranslateTransform translateTransform = new TranslateTransform() { Y = 34};      // Lower the Video Feed
 
                 TransformGroup myTransformGroup = new TransformGroup();
                 myTransformGroup.Children.Add(flip_transform);
-                if (!translateTransform1.Y.Equals(34)) { translateTransform1.Y = 34; }
-                myTransformGroup.Children.Add(translateTransform1);
+                if (!translateTransform.Y.Equals(34)) { translateTransform.Y = 34; }
+                myTransformGroup.Children.Add(translateTransform);
 
                 ImgWebCam.RenderTransform = myTransformGroup;
             }

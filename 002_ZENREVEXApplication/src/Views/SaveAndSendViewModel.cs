@@ -332,8 +332,6 @@ public class SaveAndSendViewModel: BaseViewModel
             .Where(x => x.StartsWith("SN")).ToList()
             .Select(x => Convert.ToInt32(x.Replace("SN", "")).ToString()).ToList();
 
-        var serial = string.Join("-", snL);
-
-        return serial;
+        return string.Join("-", snL);
     }
 }

@@ -69,7 +69,7 @@ public class VideoViewViewModel:BaseViewModel
 
         AvailResList = new ObservableCollection<AvailRes>();
 
-        CameraList.Add(new CameraSourceList { Name = "-No Camera-", AvailRes = new List<AvailRes>()
+        CameraList.Add(new CameraSourceList { Name = MainWindowViewModel.NO_CAMERA, AvailRes = new List<AvailRes>()
         {
             new AvailRes("", 0, 0, 0)
         }, });
@@ -85,10 +85,10 @@ public class VideoViewViewModel:BaseViewModel
 
         _webCamImgSource = _blankImage;
 
-        SelectedCamera = CameraList.Count >= 2 ? CameraList.First(cam => cam.Name != "-No Camera-") : CameraList.FirstOrDefault();
+        SelectedCamera = CameraList.Count >= 2 ? CameraList.First(cam => cam.Name != MainWindowViewModel.NO_CAMERA) : CameraList.FirstOrDefault();
 
         SelectedCameraRes = CameraList.Count >= 2
-            ? CameraList.First(cam => cam.Name != "-No Camera-").AvailRes[0]
+            ? CameraList.First(cam => cam.Name != MainWindowViewModel.NO_CAMERA).AvailRes[0]
             : CameraList.Count == 0
                 ? new AvailRes()
                 : CameraList.First().AvailRes[0];
@@ -137,8 +137,8 @@ public class VideoViewViewModel:BaseViewModel
             SetProperty(ref _selectedCamera, value);
             _mainWindowViewModel.SelectedCamera = value;
 
-            _isEnabled = value.Name != "-No Camera-";
-            _isVisible = value.Name != "-No Camera-";
+            _isEnabled = value.Name != MainWindowViewModel.NO_CAMERA;
+            _isVisible = value.Name != MainWindowViewModel.NO_CAMERA;
 
             AvailResList.Clear();
             AvailResList.AddRange(value.AvailRes);

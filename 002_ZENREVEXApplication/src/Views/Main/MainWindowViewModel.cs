@@ -351,12 +351,12 @@ namespace ZENREVEX.Application.Views.Main
                 }
             }
 
-            DeviceLocation deviceLocation1 = connectedList.FirstOrDefault(x => x.SerialNumber.ToString() == snProspect);
+            DeviceLocation matchingLocation = connectedList.FirstOrDefault(x => x.SerialNumber.ToString() == snProspect);
 
-            if (deviceLocation1 == null)
+            if (matchingLocation == null)
                 throw new WarningException("No properly configured BrisaVo device found." +
                                            "\nPlease connect properly configured BrisaVo device.");
-            return deviceLocation1;
+            return matchingLocation;
         }
 
         public void ProcessPortAndSerial(string loadedPort)
@@ -411,9 +411,8 @@ namespace ZENREVEX.Application.Views.Main
 
         public ISession CreateSession(string name)
         {
-            var session = Di.Get<SessionFactory>().Create(
+            return Di.Get<SessionFactory>().Create(
                 _device, _device.GetDeviceInfo(), name);
-            return session;
         }
 
         public void SaveToDisk()
@@ -457,10 +456,10 @@ namespace ZENREVEX.Application.Views.Main
                             }
                             catch (Exception e)
                             {
-                                const string s = "Failed to save and delete from save button click.";
-                                _messageDialog.Warning("Saving Issue", s + "\nException: \n" + e.Message,
+                                const string message = "Failed to save and delete from save button click.";
+                                _messageDialog.Warning("Saving Issue", message + "\nException: \n" + e.Message,
                                     false);
-                                _logger.Error(e, s);
+                                _logger.Error(e, message);
                             }
                         }
 
@@ -514,12 +513,12 @@ namespace ZENREVEX.Application.Views.Main
                 }
 
                 //MXD
-                string mxdName = Path.Combine(ndr.FullName, model.FileName);
-                string mxsFile = mxdName.Substring(mxdName.LastIndexOf("\\", StringComparison.Ordinal) + 1);
-                if (zip.EntryFileNames.Contains(mxsFile))
-                    zip.UpdateItem(mxdName, "\\");
+                string pathMxd = Path.Combine(ndr.FullName, model.FileName);
+                string mxdName = pathMxd.Substring(pathMxd.LastIndexOf("\\", StringComparison.Ordinal) + 1);
+                if (zip.EntryFileNames.Contains(mxdName))
+                    zip.UpdateItem(pathMxd, "\\");
                 else
-                    zip.AddFile(mxdName, "\\");
+                    zip.AddFile(pathMxd, "\\");
 
                 // Log
                 string filePath = MexConfig.Folder.PathToLogFile;

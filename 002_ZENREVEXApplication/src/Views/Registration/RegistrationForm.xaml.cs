@@ -27,7 +27,7 @@ namespace ZENREVEX.Application.Views.Registration
 
         private readonly string _serialNumber;
         private readonly ServerCommunicator _serverCommunicator;
-        private readonly MainWindowViewModel _mainMainWindowViewModel;
+        private readonly MainWindowViewModel _mainWindowViewModel;
         private readonly DetectViewModel _detectViewModel;
         private readonly IMessageDialog _messageDialog;
         private readonly ILogger _logger;
@@ -40,14 +40,14 @@ namespace ZENREVEX.Application.Views.Registration
             StrPath = strPath;
             StrFile = strFileName;
             _serialNumber = serialNumber;
-            _mainMainWindowViewModel = mainWindowViewModel;
+            _mainWindowViewModel = mainWindowViewModel;
 
-            _detectViewModel = _mainMainWindowViewModel._detectViewModel;
+            _detectViewModel = _mainWindowViewModel._detectViewModel;
 
             _messageDialog = Di.Get<IMessageDialog>();
 
             _logger = Di.Get<ILogger>();
-            _serverCommunicator = _mainMainWindowViewModel.ServerCommunicator ?? Di.Get<ServerCommunicator>();
+            _serverCommunicator = _mainWindowViewModel.ServerCommunicator ?? Di.Get<ServerCommunicator>();
 
             var formEntries = new FormEntries();
             DataContext = formEntries;
@@ -114,7 +114,7 @@ namespace ZENREVEX.Application.Views.Registration
                     "Cannot establish connection to the Utility Server.\n\nYour registration information has been saved locally.\n\n" +
                     "\t\t\t\t\t00007", false);
                 new LocalRegistrationInfo(this).Save();
-                _mainMainWindowViewModel.MainWindow._navigator.SetupVideo();
+                _mainWindowViewModel.MainWindow._navigator.SetupVideo();
                 return;
             }
 
@@ -129,8 +129,7 @@ namespace ZENREVEX.Application.Views.Registration
 
                 new LocalRegistrationInfo(this).Save();
 
-                var regRes = await SendRegistration().ConfigureAwait(true);
-                RegRes = regRes;
+                RegRes = await SendRegistration().ConfigureAwait(true);
             }
             catch (WebException webException)
             {
@@ -185,9 +184,7 @@ namespace ZENREVEX.Application.Views.Registration
 
         private async Task<RegisterResult> SendRegistration()
         {
-            var serialNumber = _serialNumber;
-
-            var registerArgs = GetRegistrationArgs(serialNumber);
+            var registerArgs = GetRegistrationArgs(_serialNumber);
             var regRes = await _serverCommunicator.Register(registerArgs);
 
             try
@@ -223,7 +220,7 @@ namespace ZENREVEX.Application.Views.Registration
 
                 LoadMxd(regRes);
 
-                _mainMainWindowViewModel.MainWindow._navigator.SetupVideo();
+                _mainWindowViewModel.MainWindow._navigator.SetupVideo();
                 UnlockUi();
                 return regRes;
             }
@@ -287,7 +284,7 @@ namespace ZENREVEX.Application.Views.Registration
                         $"The measurement file name '{regRes.MxdFileName}' is not valid.");
 
                 File.WriteAllBytes(path, regRes.MxdFileData);
-                _mainMainWindowViewModel.FileName = path;
+                _mainWindowViewModel.FileName = path;
             }
             catch (Exception error)
             {

@@ -214,7 +214,7 @@ namespace ZENREVEX.Application.Views.Registration
                 var warrantyCheckResult = checkWarranty?.UserMessage;
                 string productId = _mainWindowViewModel.ConnectedDevices.First(x => x.Serial == _serialNumber).ProductId;
                 bool heelAlgorithmDevice = new[] { "11", "16", "19" }.Contains(productId);
-                var mxdFile = await _transmitter.Transmit(_serialNumber, _workDir, new CreateFixRequestArgs
+                var fixResult = await _transmitter.Transmit(_serialNumber, _workDir, new CreateFixRequestArgs
                 {
                     SerialNumber = _serialNumber,
                     UserWeightInLb = vm.GetWeightInLb(),
@@ -222,17 +222,17 @@ namespace ZENREVEX.Application.Views.Registration
                     Notes = vm.Description,
                     UseHeelAlgorithm = heelAlgorithmDevice
                 });
-                switch (mxdFile)
+                switch (fixResult)
                 {
                     case null:
                     {
                         CompleteTransmission(false);
                         break;
                     }
-                    case {} when mxdFile.File != null:
+                    case {} when fixResult.File != null:
                     {
                         CompleteTransmission(true);
-                        if (warrantyCheckResult == null) SaveMxd(mxdFile.File);
+                        if (warrantyCheckResult == null) SaveMxd(fixResult.File);
                         break;
                     }
                     default:
@@ -310,9 +310,9 @@ namespace ZENREVEX.Application.Views.Registration
                 {
                     var regex = new System.Text.RegularExpressions.Regex(PATTERN);
                     var match = regex.Match(Path.GetFileName(_mainWindowViewModel.FileName));
-                    var match1 = regex.Match(file.FileName);
+                    var serverDateMatch = regex.Match(file.FileName);
                     if (match.Success)
-                        file.FileName = Path.GetFileName(_mainWindowViewModel.FileName?.Replace(match.Value, match1.Value));
+                        file.FileName = Path.GetFileName(_mainWindowViewModel.FileName?.Replace(match.Value, serverDateMatch.Value));
                 }
 
                 string output = _mainWindowViewModel.MainWindow.OutputDirectory;
@@ -351,11 +351,11 @@ namespace ZENREVEX.Application.Views.Registration
             }
         }
 
-        private void OpenAdjustedFileLocation(string mxdFileName, string caption, string message, string type)
+        private void OpenAdjustedFileLocation(string filePath, string caption, string message, string type)
         {
             var openResult = _messageDialog.ConfirmationBinary(caption, "\n" + message + "\n", type);
             if (openResult == MessageBoxResult.Yes)
-                Process.Start(@"explorer.exe", "/select, " + mxdFileName);
+                Process.Start(@"explorer.exe", "/select, " + filePath);
         }
     }
 
@@ -368,7 +368,7 @@ namespace ZENREVEX.Application.Views.Registration
 
         private const string UNITS_KG = "kg";
 
-        public List<string> Units { get; } = new List<string> {"", "lb", "kg"};
+        public List<string> Units { get; } = new List<string> {"", "lb", UNITS_KG};
 
         private string _weight;
 
