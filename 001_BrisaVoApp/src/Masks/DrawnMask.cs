@@ -37,13 +37,12 @@ namespace BrisaVo.App.Masks
         public static DrawnMask CreateFullFrameMask(Size frameSize)
         {
             var mask = new FrameMask(frameSize).Invert();
-            var result = new DrawnMask(frameSize, RegularColor, FULL_FRAME_MASK)
+            return new DrawnMask(frameSize, RegularColor, FULL_FRAME_MASK)
             {
                 Shaded = false,
                 Active = false,
                 data = mask.GetArray()
             };
-            return result;
         }
 
         public DrawnMask(Size size, Color color, string name) : base(size)
@@ -100,11 +99,11 @@ namespace BrisaVo.App.Masks
                 throw new MxWrongFrameSizeException($"Can't cut a frame with size ({size.Height},{size.Width}) at ({location.X},{location.Y}) from a frame with size ({Height},{Width}).");
             }
             var result = new DrawnMask(size, Color, Name + " cr");
-            for (var two_dimension_Y = 0; two_dimension_Y < result.Height; two_dimension_Y++)
+            for (var y = 0; y < result.Height; y++)
             {
-                for (var two_dimension_X = 0; two_dimension_X < result.Width; two_dimension_X++)
+                for (var x = 0; x < result.Width; x++)
                 {
-                    result.data[two_dimension_Y * size.Width+ two_dimension_X] = data[(location.Y + two_dimension_Y) * width  + location.X + two_dimension_X];
+                    result.data[y * size.Width+ x] = data[(location.Y + y) * width  + location.X + x];
                 }
             }
             result.Shaded = Shaded;

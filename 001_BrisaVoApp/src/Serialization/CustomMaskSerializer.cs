@@ -83,8 +83,8 @@ namespace BrisaVo.App.Serialization
 
         IEnumerable<string> WriteFileHeader(DrawnMask mask)
         {
-            var columns = getParametersFromMask(mask);
-            yield return _csvWriter.Combine(columns.Select(x=> x.Key+ PARAMETER_SPLITTER + x.Value ));
+            var parameters = getParametersFromMask(mask);
+            yield return _csvWriter.Combine(parameters.Select(x=> x.Key+ PARAMETER_SPLITTER + x.Value ));
             yield return "";
             yield return WriteBodyHeader(mask);
         }
@@ -109,8 +109,7 @@ namespace BrisaVo.App.Serialization
             var body = _csvWriter.Combine(_csvColumns.Select(x => x.Get(mask)));
             var matrixBody = _csvWriter.Combine(getMatrixBody(mask));
 
-            var result = _csvWriter.Combine(body, matrixBody);
-            return result;
+            return _csvWriter.Combine(body, matrixBody);
         }
 
         IEnumerable<int> getMatrixBody(IFrame<bool> frame)
@@ -126,16 +125,15 @@ namespace BrisaVo.App.Serialization
 
         Dictionary<string, string> ReadParameters(string line)
         {
-            var result =
+            return
                 _csvParser.Parse(line)
                 .Select(parseParameter)
                 .ToDictionary(x => x.Key, x => x.Value);
-            return result;
         }
 
-        private KeyValuePair<string, string> parseParameter(string line)
+        private KeyValuePair<string, string> parseParameter(string field)
         {
-            var parameter = line.Split(new[] { PARAMETER_SPLITTER }, StringSplitOptions.RemoveEmptyEntries);
+            var parameter = field.Split(new[] { PARAMETER_SPLITTER }, StringSplitOptions.RemoveEmptyEntries);
             if (parameter.Length < 2)
             {
                 throw MexException.User("Incorrect file format.");

@@ -102,14 +102,14 @@ namespace BrisaVo.App.Tools
         public async Task<TResult> Upload<TResult>(string url, string filePath, IDictionary<string, string> args, CancellationToken cancellation)
         {
             var client = _client.Value;
-            var path = Path.GetFileName(filePath);
+            var fileName = Path.GetFileName(filePath);
             // Disposing the StreamContent also disposes the file stream it wraps.
             using (var fileStreamContent =
                 new StreamContent(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 var content = new MultipartFormDataContent
                 {
-                    { fileStreamContent, "file", path }
+                    { fileStreamContent, "file", fileName }
                 };
 
                 foreach (var pair in args)
@@ -154,13 +154,13 @@ namespace BrisaVo.App.Tools
                 throw new HttpAppException("UNAUTHORIZED_ACCESS");
             }
 
-            string conn = null;
+            string body = null;
             // For 400 responses the body is read only so it can be logged.
             if (res.StatusCode == HttpStatusCode.BadRequest && res.Content != null)
             {
-                conn = await res.Content.ReadAsStringAsync();
+                body = await res.Content.ReadAsStringAsync();
             }
-            _logger.Error("Unexpected result" + res?.ToString() + conn);
+            _logger.Error("Unexpected result" + res?.ToString() + body);
             
             throw new HttpAppException("UNEXPECTED_RESULT");
         }

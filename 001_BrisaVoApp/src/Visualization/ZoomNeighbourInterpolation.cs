@@ -26,19 +26,19 @@ namespace BrisaVo.App.Visualization
             double v, v2;
             // Writes through the pointer are not bounds-checked, so output must have at least
             // height * width elements; the Math.Min clamps keep each block inside its row.
-            fixed (int* pResEnd = output)
+            fixed (int* pOutput = output)
             {
                 // The corner grid is one larger than the frame, so looping to Height - 1 and Width
                 // - 1 visits exactly one cell per sensel.
-                Frame activeFrame = (activeMask == null ? Zoom.getBetweenSenselsFrame(frm) : Zoom.getBetweenSenselsFrame(frm, activeMask));
-                for (int gSY = 0; gSY < activeFrame.Height - 1; gSY++)
+                Frame cornerFrame = (activeMask == null ? Zoom.getBetweenSenselsFrame(frm) : Zoom.getBetweenSenselsFrame(frm, activeMask));
+                for (int gSY = 0; gSY < cornerFrame.Height - 1; gSY++)
                 {
-                    for (int gSX = 0; gSX < activeFrame.Width - 1; gSX++)
+                    for (int gSX = 0; gSX < cornerFrame.Width - 1; gSX++)
                     {
-                        int a = activeFrame.Get(gSX, gSY);
-                        int b = activeFrame.Get(gSX + 1, gSY);
-                        int c = activeFrame.Get(gSX, gSY + 1);
-                        int d = activeFrame.Get(gSX + 1, gSY + 1);
+                        int a = cornerFrame.Get(gSX, gSY);
+                        int b = cornerFrame.Get(gSX + 1, gSY);
+                        int c = cornerFrame.Get(gSX, gSY + 1);
+                        int d = cornerFrame.Get(gSX + 1, gSY + 1);
                         yscaletemp = Math.Min(height - posYcount - 1, howmanynew_y + yortemp - 1);
                         xscaletemp = Math.Min(width - posXcount - 1, howmanynew_x + xortemp - 1);
 
@@ -59,7 +59,7 @@ namespace BrisaVo.App.Visualization
                             newYcount = posYcount;
                             for (ydouble = 0; ydouble <= yscaletemp; ydouble++)
                             {
-                                int* pRes = pResEnd + (newYcount * width + posXcount);
+                                int* pRes = pOutput + (newYcount * width + posXcount);
                                 double xportemp2 = xportemp;
 
                                 // Horizontal step for this row, blending the top slope (b - a) and
@@ -83,7 +83,7 @@ namespace BrisaVo.App.Visualization
                             newYcount = posYcount;
                             for (ydouble = 0; ydouble <= yscaletemp; ydouble++)
                             {
-                                int* pRes = pResEnd + (newYcount * width + posXcount);
+                                int* pRes = pOutput + (newYcount * width + posXcount);
                                 for (xdouble = 0; xdouble <= xscaletemp; xdouble++)
                                 {
                                     *(pRes++) = 0;

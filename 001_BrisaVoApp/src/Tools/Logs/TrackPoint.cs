@@ -15,28 +15,28 @@ namespace BrisaVo.App.Tools.Logs
         /// <summary>
         /// Runs only between Start and Stop, so Elapsed is the sum of all measured intervals.
         /// </summary>
-        private Stopwatch _w = new Stopwatch();
+        private Stopwatch _stopwatch = new Stopwatch();
 
         public void Start()
         {
             Count++;
-            _w.Start();
+            _stopwatch.Start();
         }
 
         public void Stop()
         {
-            _w.Stop();
+            _stopwatch.Stop();
             // ElapsedTicks is cumulative, so subtracting the previous total gives the length of
             // the interval just ended.
-            var dif = _w.ElapsedTicks - _lastTicks;
+            var dif = _stopwatch.ElapsedTicks - _lastTicks;
             if (dif > _max)
                 _max = dif;
-            _lastTicks = _w.ElapsedTicks;
+            _lastTicks = _stopwatch.ElapsedTicks;
         }
 
         public double GetCountPerSecond()
         {
-            var totalSeconds = _w.Elapsed.TotalSeconds;
+            var totalSeconds = _stopwatch.Elapsed.TotalSeconds;
             // Three intervals of 2 ms, 5 ms and 1 ms give 3 / 0.008 = 375 per second.
             return Count / totalSeconds;
         }
@@ -44,7 +44,7 @@ namespace BrisaVo.App.Tools.Logs
         public string GetFullReport()
         {
             var maxTime = System.TimeSpan.FromTicks(_max).TotalSeconds;
-            return $"Count={Count:#,###,###,##0} Elapsed={_w.Elapsed.TotalSeconds:#0.0000}s PerSecond={GetCountPerSecond():#0.00} Max={maxTime:#0.0000}";
+            return $"Count={Count:#,###,###,##0} Elapsed={_stopwatch.Elapsed.TotalSeconds:#0.0000}s PerSecond={GetCountPerSecond():#0.00} Max={maxTime:#0.0000}";
         }
 
         public void Reset()
@@ -52,7 +52,7 @@ namespace BrisaVo.App.Tools.Logs
             Count = 0;
             _lastTicks = 0;
             _max = 0;
-            _w.Reset();
+            _stopwatch.Reset();
         }
     }
 }
