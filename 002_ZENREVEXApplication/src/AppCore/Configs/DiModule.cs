@@ -80,9 +80,9 @@ namespace ZENREVEX.Application.AppCore.Configs
 
         private static ILogger CreateLogger()
         {
-            var o = new Logger();
-            o.AddAppender(new FileLogAppender(MexConfig.Folder.PathToLogFile));
-            return o;
+            var logger = new Logger();
+            logger.AddAppender(new FileLogAppender(MexConfig.Folder.PathToLogFile));
+            return logger;
         }
 
     }

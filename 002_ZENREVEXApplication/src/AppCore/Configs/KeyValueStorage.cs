@@ -6,13 +6,11 @@ using System.Linq;
 using BrisaVo.App.Extensions;
 using BrisaVo.SDK.Api;
 using BrisaVo.SDK.Serialization;
-using Attribute = BrisaVo.SDK.Serialization.SerializationGuidAttribute;
-using Version = BrisaVo.SDK.Serialization.SerializationVersionAttribute;
 
 namespace ZENREVEX.Application.AppCore.Configs
 {
-    [Attribute("B9BBB6F2-81CD-4637-89CD-9A8C53FD405A")]
-    [Version(1)]
+    [SerializationGuid("B9BBB6F2-81CD-4637-89CD-9A8C53FD405A")]
+    [SerializationVersion(1)]
     public class KeyValueStorage : IMxSerializable, IKeyValueStorage
     {
         private readonly IBinarySerializer _binarySerializer;
@@ -47,10 +45,10 @@ namespace ZENREVEX.Application.AppCore.Configs
         {
             try
             {
-                var b = SdkServiceLocator.Serializer();
+                var serializer = SdkServiceLocator.Serializer();
                 using (var stream = File.OpenRead(GetFileName()))
                 {
-                    return (KeyValueStorage)b.Deserialize(stream);
+                    return (KeyValueStorage)serializer.Deserialize(stream);
                 }
             }
             catch (Exception)
@@ -158,8 +156,7 @@ namespace ZENREVEX.Application.AppCore.Configs
 
         public void Set(string name, Point value)
         {
-            var save = $"{value.X};{value.Y}";
-            Set(name, save);
+            Set(name, $"{value.X};{value.Y}");
         }
 
         public Size Get(string name, Size defaultValue)
@@ -177,8 +174,7 @@ namespace ZENREVEX.Application.AppCore.Configs
 
         public void Set(string name, Size value)
         {
-            var save = $"{value.Width};{value.Height}";
-            Set(name, save);
+            Set(name, $"{value.Width};{value.Height}");
         }
 
         #endregion

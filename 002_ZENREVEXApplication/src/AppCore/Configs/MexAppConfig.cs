@@ -21,8 +21,7 @@ namespace ZENREVEX.Application.AppCore.Configs
 
         private string GetBuildVersion()
         {
-            var version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion;
-            return version;
+            return FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion;
         }
 
         private string GetRevisionVersion(string build)
@@ -30,8 +29,7 @@ namespace ZENREVEX.Application.AppCore.Configs
             var lastPointPosition = build.LastIndexOf('.');
             if (lastPointPosition < 0)
                 return build;
-            var revision = build.Substring(0, lastPointPosition);
-            return revision;
+            return build.Substring(0, lastPointPosition);
         }
 
     }

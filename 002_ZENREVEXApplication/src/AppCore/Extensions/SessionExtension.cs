@@ -13,14 +13,14 @@ namespace ZENREVEX.Application.AppCore.Extensions
             }
 
             var sessionDataRaw = session.DataRaw;
-            var dataSilented = session.Data;
+            var sessionData = session.Data;
             var device = session.Device;
             if (device?.SettingsPack?.PlayerSettings?.ShowCalibrated == false)
             {
-                return sessionDataRaw ?? dataSilented;
+                return sessionDataRaw ?? sessionData;
             }
 
-            return dataSilented ?? sessionDataRaw;
+            return sessionData ?? sessionDataRaw;
         }
     }
 }

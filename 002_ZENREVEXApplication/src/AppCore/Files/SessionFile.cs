@@ -135,26 +135,25 @@ namespace ZENREVEX.Application.AppCore.Files
 
         private ISessionData openCalibration(string filepath)
         {
-            using (var sr = new FileStream(filepath, FileMode.Open, FileAccess.Read))
+            using (var stream = new FileStream(filepath, FileMode.Open, FileAccess.Read))
             {
                 var calibration =
-                    (BrisaVo.SDK.Calibration.ISensorCalibration)_binarySerializer.Deserialize(sr);
+                    (BrisaVo.SDK.Calibration.ISensorCalibration)_binarySerializer.Deserialize(stream);
                 return new CalibrationSessionData(calibration) { Name = Path.GetFileNameWithoutExtension(filepath) };
             }
         }
 
         private ISessionData openBinary(string filepath)
         {
-            using (var sr = new FileStream(filepath, FileMode.Open, FileAccess.Read))
+            using (var stream = new FileStream(filepath, FileMode.Open, FileAccess.Read))
             {
-                return load(sr);
+                return load(stream);
             }
         }
 
         private ISessionData load(Stream stream)
         {
-            var data = _binarySerializer.Deserialize(stream);
-            return (ISessionData)data;
+            return (ISessionData)_binarySerializer.Deserialize(stream);
         }
     }
 }

@@ -19,11 +19,11 @@ namespace ZENREVEX.Application.AppCore.Formula
 
             double totalFirstSlice = slices[0].TotalPressures;
 
-            for (int slice = 1; slice < slices.Length; slice++)
+            for (int i = 1; i < slices.Length; i++)
             {
                 // Example: a first-slice total of 200 and a slice total of 50 give 25; when the
                 // first total is zero, every other slice gets 0.
-                slices[slice].DispersionIndex = Calc(slices[slice].TotalPressures, totalFirstSlice);
+                slices[i].DispersionIndex = Calc(slices[i].TotalPressures, totalFirstSlice);
             }
         }
 
