@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 
@@ -19,7 +20,14 @@ namespace ZENREVEX.Application.AppCore.Extensions
             int delay = 0;
             while (!task.IsCompleted && !task.IsCanceled && !task.IsFaulted)
             {
-                task.Wait(KILLING_DELAY);
+                try
+                {
+                    task.Wait(KILLING_DELAY);
+                }
+                catch (AggregateException)
+                {
+                    // The task was cancelled or faulted while waited on; the loop sees it has ended.
+                }
                 delay += KILLING_DELAY;
                 if (delay > MAX_KILLING_DELAY)
                 {
