@@ -38,6 +38,7 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
 
 
         PlayerStatus _status;
+        private readonly object _statusLock = new object();
         public PlayerStatus Status => _status;
 
         IUiThread _uiThread;
@@ -373,9 +374,8 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
             // once.
             _sessionRecorder.Stop();
             _sessionPlayback.Stop();
-            if (Status != PlayerStatus.Idle)
+            if (ChangeStatus(PlayerStatus.Idle))
             {
-                ChangeStatus(PlayerStatus.Idle);
                 _dispatcher.Dispatch(Act.PLAYER_STOPPED);
             }
         }
@@ -478,16 +478,20 @@ namespace ZENREVEX.Application.AppCore.SessionPlayers
             }
         }
 
-        private void ChangeStatus(PlayerStatus status)
+        private bool ChangeStatus(PlayerStatus status)
         {
             // Repeating the current status does nothing; otherwise painters are told of the change
-            // on the UI thread.
-            if (_status == status) { return; }
-            _status = status;
+            // on the UI thread. The lock lets one of two concurrent callers make the change.
+            lock (_statusLock)
+            {
+                if (_status == status) { return false; }
+                _status = status;
+            }
             _uiThread.Execute(() => 
             {
                 _performersList.ForEach(x => x.ChangeStatus(status));
             });
+            return true;
         }
     }
 
