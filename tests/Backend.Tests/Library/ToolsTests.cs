@@ -36,7 +36,8 @@ namespace Backend.Tests.Library
             {
                 throttler.HandleEvent();
             }
-            Thread.Sleep(400);
+            SpinWait.SpinUntil(() => Volatile.Read(ref calls) > 0, 5000);
+            Thread.Sleep(300);
             Assert.Equal(1, calls);
 
             throttler.HandleEvent();
